@@ -289,7 +289,7 @@ namespace MidiControl
                         AddToRecentTones(uint.Parse(msb.Trim()), uint.Parse(lsb.Trim()), patch, toneName);
                         if (radioButtonScale.Checked)
                         {
-                            StartScalePreview(previewChannel - 1, suppressPartNameRead: true);
+                            StartScalePreview(previewChannel - 1, fromGrid: true);
                         }
                         else {
                             uint patchChannel = previewChannel;
@@ -696,9 +696,9 @@ namespace MidiControl
                     }
                 }
             }
-            // persist: false applies the slots without writing the settings back while they are
-            // still being loaded.
-            ApplyExpansionSlotCodes(persist: false);
+            // refreshGrids: false applies the slots without touching the grids, which don't exist
+            // yet while the settings are being loaded.
+            ApplyExpansionSlotCodes(refreshGrids: false);
 
             gridSavedPatches = new List<SavedIntegra7Patch>();
             // Gaps in the numbered keys are skipped, and entries that fail to parse are dropped.

@@ -403,7 +403,7 @@ namespace MidiControl
 					};
 				playback.NoteCallback = (rawNoteData, rawTime, rawLength, playbackTime) =>
 					new NotePlaybackData(
-						(SevenBitNumber)(byte)((byte)rawNoteData.NoteNumber + validateNoteNumber(adjust)),
+						(SevenBitNumber)(byte)validateNoteNumber((byte)rawNoteData.NoteNumber + adjust),
 						rawNoteData.Velocity,
 						rawNoteData.OffVelocity,
 						rawNoteData.Channel);
