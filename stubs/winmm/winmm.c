@@ -200,9 +200,9 @@ static void short_message(uint32_t msg)
 static void sysex_message(const unsigned char *m, int n)
 {
     char note[128] = "  (not for this unit)";
-    if (n >= 16 && m[0] == 0xF0 && m[1] == 0x41 && (m[2] == DEVICE || m[2] == 0x7F) && m[3] == 0 && m[4] == 0 && m[5] == 0x64 && m[n - 1] == 0xF7) {
+    if (n >= 14 && m[0] == 0xF0 && m[1] == 0x41 && (m[2] == DEVICE || m[2] == 0x7F) && m[3] == 0 && m[4] == 0 && m[5] == 0x64 && m[n - 1] == 0xF7) {
         pthread_mutex_lock(&memLock);
-        if (m[6] == 0x11 && addr(m + 7) == (0x0Fu << 21 | 0x30 << 7)) {
+        if (m[6] == 0x11 && n >= 16 && addr(m + 7) == (0x0Fu << 21 | 0x30 << 7)) {
             for (int i = 0; i < 4; i++) slots[i] = m[11 + i];
             snprintf(note, sizeof note, "  (expansion load: slots %d %d %d %d)", slots[0], slots[1], slots[2], slots[3]);
         } else if (checksum(m + 7, n - 9) != m[n - 2]) {
