@@ -772,7 +772,7 @@ namespace MidiControl
                 appSection.Settings.Add(legacyKey, integra7ExpansionFrom[sl] + "|" + integra7ExpansionTo[sl]);
             }
 
-            config.Save(ConfigurationSaveMode.Modified);
+            config.Save(ConfigurationSaveMode.Full);
             // Saved patches are written through a second open and save of the same file, after
             // this one has been saved.
             SaveGridSavedPatchesToConfig();
@@ -791,7 +791,7 @@ namespace MidiControl
             for (int i = 0; i < gridSavedPatches.Count; i++)
                 appSection.Settings.Add("savedPatch" + (i + 1), gridSavedPatches[i].ToSettingValue());
 
-            config.Save(ConfigurationSaveMode.Modified);
+            config.Save(ConfigurationSaveMode.Full);
         }//SaveGridSavedPatchesToConfig
 
         private string PromptForPatchName(uint msb, uint lsb, uint patch, string name)

@@ -18,6 +18,7 @@ namespace MidiControl.Tests
         public static readonly List<string> Dialogs = new List<string>();
         /// <summary>Decides how each modal dialog is answered; it may act on the form itself. Null: OK.</summary>
         public static Func<Form, DialogResult> Answer;
+        private static readonly HashSet<Form> answered = new HashSet<Form>();
 
         static Ui()
         {
@@ -43,19 +44,21 @@ namespace MidiControl.Tests
                     foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) { f.Close(); f.Dispose(); }
                     done.Set();
                 });
-                done.WaitOne();
+                if (!done.WaitOne(120000)) throw new TimeoutException("The test didn't finish in 2 minutes.\nDialogs: " + string.Join("\n", Dialogs));
             }
             if (failure != null) throw new Exception(failure.Message + "\nDialogs: " + string.Join("\n", Dialogs), failure);
         }
 
         private static void AnswerModal()
         {
-            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            List<Form> showing = Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList();
+            answered.IntersectWith(showing);
+            foreach (Form f in showing)
             {
-                if (!f.Modal || !f.Visible || f.Tag as string == "answered") continue;
-                f.Tag = "answered";
+                if (!answered.Add(f)) continue;
                 Dialogs.Add(f.Text + ": " + Text(f));
-                f.DialogResult = Answer == null ? DialogResult.OK : Answer(f);
+                DialogResult answer = Answer == null ? DialogResult.OK : Answer(f);
+                if (answer != DialogResult.None) f.DialogResult = answer;
             }
         }
 
