@@ -3,7 +3,10 @@ using System.Windows.Forms;
 
 namespace MidiControl
 {
-    /// <summary>Gives every text button the flat grey look of the User Studio Sets window.</summary>
+    /// <summary>
+    /// Gives every text button the flat grey look of the User Studio Sets window; a button that
+    /// already has a flat look of its own keeps it.
+    /// </summary>
     public static class ButtonStyler
     {
         public static void ApplyToTextButtons(Control parent)
@@ -11,7 +14,7 @@ namespace MidiControl
             foreach (Control control in parent.Controls)
             {
                 Button button = control as Button;
-                if (button != null && !string.IsNullOrEmpty(button.Text))
+                if (button != null && !string.IsNullOrEmpty(button.Text) && button.FlatStyle != FlatStyle.Flat)
                 {
                     button.BackColor = Color.FromArgb(224, 224, 224);
                     button.FlatAppearance.BorderColor = Color.Black;
