@@ -104,7 +104,7 @@ namespace MidiControl
         {
             string text = toneName.Text.PadRight(nameLength).Substring(0, nameLength);
             byte[] data = text.Select(c => c < ' ' || c > '~' ? (byte)0x20 : (byte)c).ToArray();
-            string error = link.WriteData == null ? "Not connected." : link.WriteData(nameAddress, data);
+            string error = link.Write(nameAddress, 0, data);
             labelStatus.Text = error == null ? "Tone name written. (WRITE the tone on the Integra-7 to keep it.)" : "Could not send: " + error;
         }
     }
