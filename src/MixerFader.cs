@@ -4,36 +4,19 @@ using System.Windows.Forms;
 
 namespace MidiControl
 {
-    // A vertical fader drawn by itself, 0-127. ValueChangedByUser is raised only on the user's
-    // changes: drag, the mouse wheel, the arrow keys, and a double-click back to DefaultValue.
-    public class MixerFader : Control
+    // A vertical fader drawn by itself, 0-127: drag, the mouse wheel, the arrow keys, and a
+    // double-click back to DefaultValue.
+    public class MixerFader : MixerControl
     {
-        public event EventHandler ValueChangedByUser;
         public int DefaultValue = 100;
-        private const int Maximum = 127, ThumbHeight = 14;
-        private int value = 100;
-        private bool dragging;
+        private const int ThumbHeight = 14;
 
-        public MixerFader()
+        public MixerFader() : base(100)
         {
-            SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.Selectable | ControlStyles.SupportsTransparentBackColor, true);
-            BackColor = Color.Transparent;
-            Cursor = Cursors.Hand;
+            SetStyle(ControlStyles.Selectable, true);
         }
 
-        /// <summary>Set from code: kept within 0-127, no event.</summary>
-        public int Value
-        {
-            get { return value; }
-            set { this.value = Math.Max(0, Math.Min(Maximum, value)); Invalidate(); }
-        }
-
-        private void SetByUser(int newValue)
-        {
-            int old = value;
-            Value = newValue;
-            if (value != old && ValueChangedByUser != null) ValueChangedByUser(this, EventArgs.Empty);
-        }
+        protected override int ResetValue { get { return DefaultValue; } }
 
         private int ValueAt(int y)
         {
@@ -55,25 +38,6 @@ namespace MidiControl
         {
             base.OnMouseMove(e);
             if (dragging) SetByUser(ValueAt(e.Y));
-        }
-
-        protected override void OnMouseUp(MouseEventArgs e)
-        {
-            base.OnMouseUp(e);
-            dragging = false;
-            Capture = false;
-        }
-
-        protected override void OnMouseWheel(MouseEventArgs e)
-        {
-            base.OnMouseWheel(e);
-            if (Enabled) SetByUser(value + Math.Sign(e.Delta));
-        }
-
-        protected override void OnMouseDoubleClick(MouseEventArgs e)
-        {
-            base.OnMouseDoubleClick(e);
-            if (Enabled) SetByUser(DefaultValue);
         }
 
         protected override bool IsInputKey(Keys keyData)

@@ -6,45 +6,23 @@ using System.Windows.Forms;
 namespace MidiControl
 {
     // A round knob drawn by itself. The arc runs from CenterValue (or from Minimum with
-    // ArcFromMinimum) to the value. ValueChangedByUser is raised only on the user's changes: drag
-    // up/right or down/left, the mouse wheel, and a double-click back to the centre.
-    public class MixerKnob : Control
+    // ArcFromMinimum) to the value. Dragging up/right raises it, down/left lowers it; a
+    // double-click goes back to the centre.
+    public class MixerKnob : MixerControl
     {
-        public event EventHandler ValueChangedByUser;
-        public int Minimum = 0;
-        public int Maximum = 127;
         public int CenterValue = 64;
         public bool ArcFromMinimum;
-        private int value = 64;
         private Point dragStart;
         private int dragStartValue;
-        private bool dragging;
 
-        public MixerKnob()
-        {
-            SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.SupportsTransparentBackColor, true);
-            BackColor = Color.Transparent;
-            Cursor = Cursors.Hand;
-        }
+        public MixerKnob() : base(64) { }
 
-        /// <summary>Set from code: kept within Minimum..Maximum, no event.</summary>
-        public int Value
-        {
-            get { return value; }
-            set { this.value = Math.Max(Minimum, Math.Min(Maximum, value)); Invalidate(); }
-        }
+        protected override int ResetValue { get { return CenterValue; } }
 
         /// <summary>Pan text: 64 "C", below it "L n", above it "R n".</summary>
         public static string PanText(int value)
         {
             return value == 64 ? "C" : value < 64 ? "L" + (64 - value) : "R" + (value - 64);
-        }
-
-        private void SetByUser(int newValue)
-        {
-            int old = value;
-            Value = newValue;
-            if (value != old && ValueChangedByUser != null) ValueChangedByUser(this, EventArgs.Empty);
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
@@ -61,25 +39,6 @@ namespace MidiControl
         {
             base.OnMouseMove(e);
             if (dragging) SetByUser(dragStartValue + (e.X - dragStart.X) + (dragStart.Y - e.Y));
-        }
-
-        protected override void OnMouseUp(MouseEventArgs e)
-        {
-            base.OnMouseUp(e);
-            dragging = false;
-            Capture = false;
-        }
-
-        protected override void OnMouseWheel(MouseEventArgs e)
-        {
-            base.OnMouseWheel(e);
-            if (Enabled) SetByUser(value + Math.Sign(e.Delta));
-        }
-
-        protected override void OnMouseDoubleClick(MouseEventArgs e)
-        {
-            base.OnMouseDoubleClick(e);
-            if (Enabled) SetByUser(CenterValue);
         }
 
         protected override void OnPaint(PaintEventArgs e)
