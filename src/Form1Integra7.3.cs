@@ -736,6 +736,7 @@ namespace MidiControl
 				var origNotes = numericUpDownNotes.Value;
 				var origUserMidi = userMidi;
 				formPreviewOptions.StartPosition = FormStartPosition.CenterParent;
+				formPreviewOptions.SetWaiting(null);
 				if (formPreviewOptions.ShowDialog(owner ?? this) == DialogResult.OK) return AcceptPreviewOptions();
 				// Cancelled - put the previous state back, not just the radios.
 				radioBusy = true;

@@ -61,6 +61,14 @@ namespace MidiControl
             Activate();
         }
 
+        protected override void OnEnabledChanged(EventArgs e)
+        {
+            // Mono's ShowDialog disables every open form, hidden ones included (this one too, once
+            // shown modeless, when it is the dialog): hidden, it stays enabled for its next showing.
+            if (!Enabled && !Visible) Enabled = true;
+            else base.OnEnabledChanged(e);
+        }
+
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             // Shown modeless it is kept for the next preview.

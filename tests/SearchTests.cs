@@ -190,6 +190,43 @@ namespace MidiControl.Tests
         }
 
         [Fact]
+        public void PreviewOptionsShownModelessStayUsableWhenShownModal()
+        {
+            Ui.Run(() =>
+            {
+                Form1Integra7 form = MainWindow.Open();
+                ScalePreview(form);
+                Form options = Ui.Get<Form>(form, "formPreviewOptions");
+                Func<string, Button> button = text => options.Controls[0].Controls.OfType<Button>().First(b => b.Text == text);
+                Ui.Get<ComboBox>(form, "cbTone").Text = "organ";
+                Ui.Click(form, "buttonSearch_Click");
+                ClickRow(form, 1, 0);
+                button("Close").PerformClick();
+
+                // Play Entire List shows it modal: its Play starts the list.
+                Ui.Answer = f => { button("Play").PerformClick(); return f.DialogResult == DialogResult.OK ? DialogResult.None : DialogResult.Cancel; };
+                Ui.Click(form, "buttonSB_Click");
+                Assert.Equal("Stop Preview", Ui.Get<Button>(form, "buttonSB").Text);
+                Assert.DoesNotContain(Ui.Dialogs, d => d.Contains("Press Play"));
+                Assert.True(Ui.Until(() => Ui.Get<Button>(form, "buttonSB").Text == "Play Entire List"));
+
+                // Single Patch's Play Patch shows it modal over the modal Single Patch.
+                FormSinglePatch single = Ui.Get<FormSinglePatch>(form, "formSinglePatch");
+                Ui.Answer = f =>
+                {
+                    if (f == options) { button("Play").PerformClick(); return DialogResult.None; }
+                    single.nudMSB.Value = 87; single.nudLSB.Value = 64; single.nudPatch.Value = 2;
+                    Timer later = new Timer { Interval = 100 };
+                    later.Tick += (s, e) => { later.Stop(); single.buttonPlayPatch.PerformClick(); f.DialogResult = DialogResult.OK; };
+                    later.Start();
+                    return DialogResult.None;
+                };
+                Ui.Click(form, "toolStripButtonSinglePatch_Click");
+                Assert.Equal(new byte[] { 87, 64, 1 }, PartBlock(form, 0).Skip(6).Take(3));
+            });
+        }
+
+        [Fact]
         public void RecentPatchesPlayAndDelete()
         {
             Ui.Run(() =>
