@@ -103,6 +103,7 @@ typedef struct Reply { struct Reply *next; int length; unsigned char data[]; } R
 static Reply *replies, **repliesEnd = &replies;
 static pthread_mutex_t inLock = PTHREAD_MUTEX_INITIALIZER;
 static pthread_cond_t inWake = PTHREAD_COND_INITIALIZER;
+static pthread_t deliverer;    /* runs while the In port is open */
 
 static uintptr_t millis(void)
 {
@@ -130,9 +131,9 @@ static void *deliver(void *unused)
     (void)unused;
     for (;;) {
         pthread_mutex_lock(&inLock);
-        while (!(replies && inOpen && inStarted && inQueue)) {
-            /* a message with no port or buffer to take it is lost, as on the wire */
-            if (replies && (!inOpen || !inStarted)) {
+        while (inOpen && !(replies && inStarted && inQueue)) {
+            /* a message with no started port to take it is lost, as on the wire */
+            if (replies && !inStarted) {
                 Reply *r = replies;
                 replies = r->next;
                 if (!replies) repliesEnd = &replies;
@@ -140,6 +141,10 @@ static void *deliver(void *unused)
                 continue;
             }
             pthread_cond_wait(&inWake, &inLock);
+        }
+        if (!inOpen) {
+            pthread_mutex_unlock(&inLock);
+            return NULL;
         }
         Reply *r = replies;
         replies = r->next;
@@ -156,7 +161,6 @@ static void *deliver(void *unused)
         free(r);
         if (cb) cb(&inPort, MIM_LONGDATA, inst, (uintptr_t)h, millis());
     }
-    return NULL;
 }
 
 /* ---- the module's MIDI input ---- */
@@ -247,6 +251,8 @@ static void *front_panel(void *unused)
 {
     (void)unused;
     char line[256];
+    /* a background job that reads its terminal is stopped (SIGTTIN): no panel then */
+    if (isatty(0) && tcgetpgrp(0) != getpgrp()) return NULL;
     while (fgets(line, sizeof line, stdin)) integra7_panel(line);
     return NULL;
 }
@@ -255,8 +261,6 @@ __attribute__((constructor)) static void start(void)
 {
     pthread_t t;
     fresh_module();
-    pthread_create(&t, NULL, deliver, NULL);
-    pthread_detach(t);
     pthread_create(&t, NULL, front_panel, NULL);
     pthread_detach(t);
 }
@@ -264,37 +268,28 @@ __attribute__((constructor)) static void start(void)
 /* ---- the winmm API ---- */
 typedef struct { uint16_t wMid, wPid; uint32_t vDriverVersion; char szPname[32]; } CapsHead;
 
-static MMRESULT caps(uintptr_t id, void *out, uint32_t size, uint32_t full)
+static MMRESULT caps(uintptr_t id, void *out, uint32_t size)
 {
     if (id != 0) return BADDEVICEID;
     memset(out, 0, size);
-    /* a size past the ANSI layout is the wide one: 16-bit characters */
-    if (size > full) {
-        uint16_t *name = (uint16_t *)((char *)out + 8);
-        for (int i = 0; PORT_NAME[i]; i++) name[i] = PORT_NAME[i];
-    } else if (size >= sizeof(CapsHead))
+    if (size >= sizeof(CapsHead))
         strcpy(((CapsHead *)out)->szPname, PORT_NAME);
     return NOERROR;
 }
 
 uint32_t midiInGetNumDevs(void) { return 1; }
 uint32_t midiOutGetNumDevs(void) { return 1; }
-MMRESULT midiInGetDevCaps(uintptr_t id, void *c, uint32_t size) { return caps(id, c, size, 44); }
-MMRESULT midiInGetDevCapsA(uintptr_t id, void *c, uint32_t size) { return caps(id, c, size, 44); }
-MMRESULT midiInGetDevCapsW(uintptr_t id, void *c, uint32_t size) { return caps(id, c, size, 0); }
-MMRESULT midiOutGetDevCaps(uintptr_t id, void *c, uint32_t size) { return caps(id, c, size, 52); }
-MMRESULT midiOutGetDevCapsA(uintptr_t id, void *c, uint32_t size) { return caps(id, c, size, 52); }
-MMRESULT midiOutGetDevCapsW(uintptr_t id, void *c, uint32_t size) { return caps(id, c, size, 0); }
+MMRESULT midiInGetDevCaps(uintptr_t id, void *c, uint32_t size) { return caps(id, c, size); }
+MMRESULT midiOutGetDevCaps(uintptr_t id, void *c, uint32_t size) { return caps(id, c, size); }
 
 MMRESULT midiOutOpen(void **handle, uintptr_t id, uintptr_t callback, uintptr_t instance, uint32_t flags)
 {
     (void)callback; (void)instance; (void)flags;
-    if (id != 0 && id != (uintptr_t)-1 && id != 0xFFFFFFFFu) return BADDEVICEID;
+    if (id != 0) return BADDEVICEID;
     *handle = &outPort;
     return NOERROR;
 }
 MMRESULT midiOutClose(void *h) { return h == &outPort ? NOERROR : INVALHANDLE; }
-MMRESULT midiOutReset(void *h) { return h == &outPort ? NOERROR : INVALHANDLE; }
 MMRESULT midiOutShortMsg(void *h, uint32_t msg)
 {
     if (h != &outPort) return INVALHANDLE;
@@ -335,6 +330,7 @@ MMRESULT midiInOpen(void **handle, uintptr_t id, uintptr_t callback, uintptr_t i
     inCallback = (flags & CALLBACK_TYPEMASK) == CALLBACK_FUNCTION ? (MidiCallback)callback : NULL;
     inInstance = instance;
     gettimeofday(&inOpened, NULL);
+    pthread_create(&deliverer, NULL, deliver, NULL);
     pthread_mutex_unlock(&inLock);
     *handle = &inPort;
     if (inCallback) inCallback(&inPort, MIM_OPEN, instance, 0, 0);
@@ -402,12 +398,14 @@ MMRESULT midiInClose(void *h)
 {
     if (h != &inPort) return INVALHANDLE;
     pthread_mutex_lock(&inLock);
-    if (inQueue) { pthread_mutex_unlock(&inLock); return STILLPLAYING; }
+    if (inQueue || !inOpen) { pthread_mutex_unlock(&inLock); return inOpen ? STILLPLAYING : INVALHANDLE; }
     MidiCallback cb = inCallback;
     inOpen = 0;
     inStarted = 0;
     inCallback = NULL;
+    pthread_cond_signal(&inWake);
     pthread_mutex_unlock(&inLock);
+    pthread_join(deliverer, NULL);
     if (cb) cb(&inPort, MIM_CLOSE, inInstance, 0, 0);
     return NOERROR;
 }
