@@ -7,7 +7,6 @@ namespace Melanchall.DryWetMidi.Common
         private FourBitNumber(byte value) { this.value = (byte)(value & 0x0F); }
         public static explicit operator FourBitNumber(byte value) { return new FourBitNumber(value); }
         public static implicit operator byte(FourBitNumber number) { return number.value; }
-        public override string ToString() { return value.ToString(); }
     }
 
     public struct SevenBitNumber
@@ -16,6 +15,5 @@ namespace Melanchall.DryWetMidi.Common
         private SevenBitNumber(byte value) { this.value = (byte)(value & 0x7F); }
         public static explicit operator SevenBitNumber(byte value) { return new SevenBitNumber(value); }
         public static implicit operator byte(SevenBitNumber number) { return number.value; }
-        public override string ToString() { return value.ToString(); }
     }
 }

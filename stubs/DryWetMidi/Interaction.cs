@@ -9,9 +9,7 @@ namespace Melanchall.DryWetMidi.Interaction
     {
         private readonly TimeSpan value;
         public MetricTimeSpan(TimeSpan value) { this.value = value; }
-        public long TotalMicroseconds { get { return value.Ticks / 10; } }
         public static implicit operator TimeSpan(MetricTimeSpan time) { return time.value; }
-        public override string ToString() { return value.ToString(); }
     }
 
     public static class TimedObjectUtilities
