@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Windows.Forms;
 using Xunit;
 
@@ -21,24 +22,39 @@ namespace MidiControl.Tests
         }
 
         [Fact]
-        public void ScanStudioSetsReadsNamesUntilCancelledAndReturns()
+        public void ScanStudioSetsShowsItsProgressUntilCancelledAndReturns()
         {
             Ui.Run(() =>
             {
                 Form1Integra7 form = MainWindow.Open();
+                // Studio Set 3 is saved as "Scan Check" on the module; Studio Set 7 is in use.
+                Link(form).SelectStudioSet(3);
+                Link(form).Write(Integra7Link.StudioSetCommon, 0, Encoding.ASCII.GetBytes("Scan Check      "));
+                integra7_panel("write 3");
+                Link(form).SelectStudioSet(7);
+                string shown = null;
                 Ui.Answer = f =>
                 {
                     if (f.GetType() != typeof(Form)) return DialogResult.OK;
-                    // The progress dialog: Cancel after a moment.
-                    Timer later = new Timer { Interval = 1500 };
-                    later.Tick += (s, e) => { later.Stop(); f.Controls.OfType<Button>().First().PerformClick(); };
-                    later.Start();
+                    // The progress dialog: Cancel once it shows the third Studio Set.
+                    Label progress = f.Controls.OfType<Label>().First();
+                    DateTime giveUp = DateTime.Now.AddSeconds(10);
+                    Timer poll = new Timer { Interval = 20 };
+                    poll.Tick += (s, e) =>
+                    {
+                        if (!progress.Text.StartsWith("Studio Set 3: ") && DateTime.Now < giveUp) return;
+                        poll.Stop();
+                        shown = progress.Text;
+                        f.Controls.OfType<Button>().First().PerformClick();
+                    };
+                    poll.Start();
                     return DialogResult.None;
                 };
                 Ui.Click(form, "buttonScanStudioSets_Click");
-                Assert.Matches(@"^Scan cancelled after \d+ Studio Sets\. Returned to Studio Set \d+\.$", MainWindow.Message(form));
-                Assert.Equal("INIT STUDIO", Ui.Get<string[]>(form, "studioSetNames")[0]);
-                Assert.Contains(Ui.Dialogs, d => d.StartsWith("Scan Studio Sets: Studio Set 1: INIT STUDIO") || d.StartsWith("Scan Studio Sets: Reading"));
+                Assert.Equal("Studio Set 3: Scan Check", shown);
+                Assert.Matches(@"^Scan cancelled after \d+ Studio Sets\. Returned to Studio Set 7\.$", MainWindow.Message(form));
+                Assert.Equal("Scan Check", Ui.Get<string[]>(form, "studioSetNames")[2]);
+                Assert.Equal(6, Link(form).Read(Integra7Link.SetupStudioSet, 3)[2]);
             });
         }
 
@@ -79,6 +95,7 @@ namespace MidiControl.Tests
                 FormSavedPatches window = Ui.Get<FormSavedPatches>(form, "formSavedPatches");
                 DataGridView grid = Ui.Get<DataGridView>(window, "dgvSavedPatches");
                 Assert.Equal(2, grid.Rows.Count);
+                MainWindow.ClearTone(form, 0);
                 Ui.Call(window, "dgvSavedPatches_CellClick", grid, new DataGridViewCellEventArgs(grid.Columns["colSelect"].Index, 1));
                 Assert.Equal(new byte[] { 121, 0, 16 }, Tone(form, 0));
                 Ui.Answer = f => DialogResult.Yes;
@@ -104,8 +121,12 @@ namespace MidiControl.Tests
                 Assert.Equal(3, Ui.Get<NumericUpDown>(form, "numericUpDownChannel").Value);
                 Assert.Equal("Midi Part 3 selected (receives on channel 3).", MainWindow.Message(form));
 
+                // Send puts the part's tone, as read, back on the Integra-7.
+                string[] bank = ((string)parts.Rows[2].Cells[4].Value).Split(':');
+                byte[] read = { byte.Parse(bank[0]), byte.Parse(bank[1]), (byte)(int.Parse((string)parts.Rows[2].Cells[5].Value) - 1) };
+                MainWindow.ClearTone(form, 2);
                 Ui.Call(form, "dgvParts_CellClick", parts, new DataGridViewCellEventArgs(2, 2));
-                Assert.StartsWith("Part 3: ", MainWindow.Message(form));
+                Assert.Equal(read, Tone(form, 2));
                 Ui.Call(form, "dgvParts_CellClick", parts, new DataGridViewCellEventArgs(1, 2));
                 Ui.Get<Form>(form, "formPreviewOptions").Controls[0].Controls.OfType<Button>().First(b => b.Text == "Play").PerformClick();
                 Assert.True(Ui.Get<bool>(form, "isPatchPlaybackActive"));
@@ -142,43 +163,77 @@ namespace MidiControl.Tests
 
                 Ui.Answer = f =>
                 {
+                    if (!(f is FormExpansionSlots)) return DialogResult.OK;   // Load's "Send this to the Integra-7?"
                     Ui.Get<ComboBox>(f, "comboSlotB").SelectedIndex = 2;   // SRX-02
-                    Ui.Get<Button>(f, "buttonOK").PerformClick();
+                    Timer later = new Timer { Interval = 100 };
+                    later.Tick += (s, e) => { later.Stop(); Ui.Get<Button>(f, "buttonLoad").PerformClick(); };
+                    later.Start();
                     return DialogResult.None;
                 };
                 Ui.Click(form, "toolStripButtonExpansionSlots_Click");
+                Assert.Contains(Ui.Dialogs, d => d.StartsWith("Load Expansions: Send this to the Integra-7?"));
                 Assert.Equal("SRX-02 Concert Piano", Ui.Get<Label>(form, "labelSlotBValue").Text);
                 Assert.Equal(false, MainWindow.Results(form).Rows[0].Cells[1].Tag);
                 Assert.Equal("B", Ui.Get<System.Collections.Generic.List<string[]>>(form, "toneList")[37][1]);
                 Assert.Contains("<add key=\"integra7Slot2\" value=\"2\" />", File.ReadAllText(Path.Combine(MainWindow.Folder, "Integra7ControlSettings.config")));
-                Assert.Null(Ui.Call(form, "LoadExpansionsIntoIntegra7", 0, 2, 0, 0));
             });
         }
 
         [Fact]
-        public void UserStudioSetRenameIsRecordedOnlyOnceWrittenOnTheModule()
+        public void UserStudioSetsAreRecordedOnlyOnceWrittenOnTheModule()
         {
             Ui.Run(() =>
             {
                 Form1Integra7 form = MainWindow.Open();
-                var window = new FormUserStudioSets((IStudioSetHost)Activator.CreateInstance(typeof(Form1Integra7).Assembly.GetType("MidiControl.StudioSetHostAdapter"), form), 17, new UserStudioSet[8]);
-                window.Show();
-                Ui.Get<TextBox>(window, "textBoxName").Text = "My Songs";
-                Ui.Get<DataGridView>(window, "dgvUserSets").Rows[1].Selected = true;
-
-                // OK pressed without writing on the module: the name read back doesn't match.
-                Ui.Click(window, "buttonCopy_Click");
-                Assert.Equal("Studio Set 18 wasn't saved - USER2 is unchanged.", Ui.Get<Label>(window, "labelStatus").Text);
-
-                Ui.Get<TextBox>(window, "textBoxName").Text = "My Songs";
-                Ui.Answer = f => { if (f.Text == "Write Studio Set 18") integra7_panel("write 18"); return DialogResult.OK; };
-                Ui.Click(window, "buttonCopy_Click");
-                Assert.Equal("USER2 saved and checked: Studio Set 18 is \"My Songs\".", Ui.Get<Label>(window, "labelStatus").Text);
-                Assert.Equal("My Songs", Ui.Get<string[]>(form, "studioSetNames")[17]);
-                Assert.Contains("<add key=\"userStudioSet2\" value=\"1|My Songs\" />", File.ReadAllText(Path.Combine(MainWindow.Folder, "Integra7ControlSettings.config")));
-
-                Ui.Click(window, "buttonSelect_Click");
-                Assert.StartsWith("USER2 (\"My Songs\", Studio Set 18) selected", window.ResultMessage);
+                // Studio Set 19 was saved as "Band Mix" on the module's front panel.
+                Link(form).SelectStudioSet(19);
+                Link(form).Write(Integra7Link.StudioSetCommon, 0, Encoding.ASCII.GetBytes("Band Mix        "));
+                integra7_panel("write 19");
+                bool write = false;
+                var seen = new System.Collections.Generic.List<string>();
+                Ui.Answer = f =>
+                {
+                    // The prompt to STUDIO SET WRITE on the module: done, except the first time.
+                    if (write && f.Text.StartsWith("Write Studio Set ")) integra7_panel("write " + f.Text.Substring(17));
+                    if (!(f is FormUserStudioSets)) return DialogResult.OK;
+                    Label status = Ui.Get<Label>(f, "labelStatus");
+                    DataGridView grid = Ui.Get<DataGridView>(f, "dgvUserSets");
+                    TextBox name = Ui.Get<TextBox>(f, "textBoxName");
+                    Timer later = new Timer { Interval = 100 };
+                    later.Tick += (s, e) =>
+                    {
+                        later.Stop();
+                        grid.CurrentCell = grid.Rows[1].Cells[0];
+                        name.Text = "My Songs";
+                        Ui.Click(f, "buttonCopy_Click");
+                        seen.Add(status.Text);
+                        write = true;
+                        name.Text = "My Songs";
+                        Ui.Click(f, "buttonCopy_Click");
+                        seen.Add(status.Text);
+                        name.Text = "Live Set";
+                        Ui.Click(f, "buttonRename_Click");
+                        seen.Add(status.Text);
+                        Ui.Click(f, "buttonReadNames_Click");
+                        seen.Add((string)grid.Rows[2].Cells[2].Value);
+                        grid.CurrentCell = grid.Rows[2].Cells[0];
+                        Ui.Click(f, "buttonDelete_Click");
+                        seen.Add(status.Text);
+                        Ui.Get<NumericUpDown>(f, "numericUpDownFirst").Value = 18;   // USER1 moves to Studio Set 18
+                        grid.CurrentCell = grid.Rows[0].Cells[0];
+                        Ui.Click(f, "buttonSelect_Click");
+                    };
+                    later.Start();
+                    return DialogResult.None;
+                };
+                Ui.Click(form, "toolStripButtonUserStudioSets_Click");
+                Assert.Equal(new[] { "Studio Set 18 wasn't saved - USER2 is unchanged.", "USER2 saved and checked: Studio Set 18 is \"My Songs\".",
+                    "USER2 saved and checked: Studio Set 18 is \"Live Set\".", "Band Mix", "USER3 deleted (name reset; parts kept - no INIT STUDIO set known)." }, seen);
+                Assert.StartsWith("USER1 (\"Live Set\", Studio Set 18) selected", MainWindow.Message(form));
+                Assert.Equal("USER3", Ui.Get<string[]>(form, "studioSetNames")[18]);
+                string settings = File.ReadAllText(Path.Combine(MainWindow.Folder, "Integra7ControlSettings.config"));
+                Assert.Contains("<add key=\"userStudioSetFirst\" value=\"18\" />", settings);
+                Assert.Contains("<add key=\"userStudioSet1\" value=\"1|Live Set\" />", settings);
             });
         }
 
@@ -187,9 +242,8 @@ namespace MidiControl.Tests
         {
             Ui.Run(() =>
             {
-                Form1Integra7 form = MainWindow.Open();
                 string folder = Path.Combine(Path.GetTempPath(), "i7-backup-" + Guid.NewGuid().ToString("N"));
-                Link(form).SetBackupFolder(folder);
+                Form1Integra7 form = MainWindow.Open("    <add key=\"backupFolder\" value=\"" + folder + "\" />\n");
                 var window = new FormBackupRestore(Link(form));
                 window.Show();
                 Ui.Call(window, "TickRange", 1, 64, false);
@@ -205,7 +259,6 @@ namespace MidiControl.Tests
                 backups.Items[0].Selected = true;
                 Ui.Call(window, "RestoreSelected");
                 Assert.True(Ui.Until(() => Link(form).Read(Integra7Link.StudioSetPart(0), 10)[9] == 100));
-                Assert.Contains("<add key=\"backupFolder\" value=\"" + folder + "\" />", File.ReadAllText(Path.Combine(MainWindow.Folder, "Integra7ControlSettings.config")));
                 Directory.Delete(folder, true);
             });
         }

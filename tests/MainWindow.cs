@@ -27,5 +27,11 @@ namespace MidiControl.Tests
         public static DataGridView Parts(Form1Integra7 form) { return Ui.Get<DataGridView>(form, "dgvParts"); }
         public static DataGridView Results(Form1Integra7 form) { return Ui.Get<DataGridView>(form, "dgvPreview"); }
         public static string Message(Form1Integra7 form) { return Ui.Get<Label>(form, "labelMessage").Text; }
+
+        /// <summary>Sets a part's tone to bank 0:0 patch 1 on the module, so a later check sees what a job wrote.</summary>
+        public static void ClearTone(Form1Integra7 form, int part)
+        {
+            ((Integra7Link)Ui.Call(form, "GetIntegra7Link")).Write(Integra7Link.StudioSetPart(part), Integra7Link.PartBankMsb, 0, 0, 0);
+        }
     }
 }

@@ -61,43 +61,44 @@ namespace MidiControl.Tests
         }
 
         [Fact]
-        public void MidiInDeviceAndDeviceIdDecideWhetherThePartsAreRead()
+        public void MidiInDeviceAndDeviceIdDecideWhetherThePartsAreReadAndAreKept()
         {
             Ui.Run(() =>
             {
                 Form1Integra7 form = MainWindow.Open();
                 ComboBox ins = Ui.Get<ComboBox>(form, "comboBox_midiInDevice");
+                NumericUpDown deviceId = Ui.Get<NumericUpDown>(form, "numericUpDownDeviceId");
                 Label status = Ui.Get<Label>(form, "labelPartsStatus");
                 Assert.Equal(new[] { "(none)", "INTEGRA-7" }, ins.Items.Cast<string>());
+
+                // Device ID 18 addresses another unit: the read goes unanswered.
+                deviceId.Value = 18;
+                Ui.Click(form, "buttonReadParts_Click");
+                Assert.True(Ui.Until(() => status.Text.StartsWith("Could not read the part names")));
+                Assert.Equal("Studio Set: (not read)", Ui.Get<Label>(form, "labelPartsTitle").Text);
+                deviceId.Value = 17;
+                Ui.Click(form, "buttonReadParts_Click");
+                Assert.True(Ui.Until(() => status.Text.StartsWith("Read ")));
 
                 ins.SelectedIndex = 0;
                 Ui.Click(form, "comboBox_midiInDevice_SelectionChangeCommitted");
                 Assert.Equal("No Midi In device selected - the part names can't be read.", status.Text);
+                Assert.False(Ui.Get<Integra7SysEx>(form, "sysEx").IsInputOpen);
 
-                // Device ID 18 addresses another unit: the read goes unanswered.
-                ins.SelectedIndex = 1;
-                Ui.Click(form, "comboBox_midiInDevice_SelectionChangeCommitted");
-                Ui.Get<NumericUpDown>(form, "numericUpDownDeviceId").Value = 18;
-                Ui.Until(() => status.Text.StartsWith("Read "));
-                Ui.Click(form, "buttonReadParts_Click");
-                Assert.True(Ui.Until(() => status.Text.StartsWith("Could not read the part names")));
-                Assert.Equal("Studio Set: (not read)", Ui.Get<Label>(form, "labelPartsTitle").Text);
-
-                Ui.Get<NumericUpDown>(form, "numericUpDownDeviceId").Value = 17;
-                Ui.Click(form, "buttonReadParts_Click");
-                Assert.True(Ui.Until(() => status.Text.StartsWith("Read ")));
+                // Closing saves the choices the settings file didn't hold.
+                deviceId.Value = 20;
                 form.Close();
-                Assert.Contains("<add key=\"integra7DeviceId\" value=\"17\" />", SettingsFile);
-                Assert.Contains("<add key=\"lastMidiInDevice\" value=\"INTEGRA-7\" />", SettingsFile);
+                Assert.Contains("<add key=\"integra7DeviceId\" value=\"20\" />", SettingsFile);
+                Assert.Contains("<add key=\"lastMidiInDevice\" value=\"(none)\" />", SettingsFile);
             });
         }
 
         [Fact]
-        public void AllNotesOffHelpAndCloseSaveTheSettings()
+        public void AllNotesOffHelpAndCloseClosesTheDevices()
         {
             Ui.Run(() =>
             {
-                Form1Integra7 form = MainWindow.Open("    <add key=\"backupFolder\" value=\"/tmp/i7-backups\" />\n");
+                Form1Integra7 form = MainWindow.Open();
                 Ui.Click(form, "buttonAllNotesOff_Click");
                 Assert.Equal("All notes off sent on all 16 channels.", MainWindow.Message(form));
                 Assert.True(File.Exists(Path.Combine(MainWindow.Folder, "Integra7ControlHelp.pdf")));
@@ -107,7 +108,6 @@ namespace MidiControl.Tests
                 Integra7SysEx sysEx = Ui.Get<Integra7SysEx>(form, "sysEx");
                 form.Close();
                 Assert.False(sysEx.IsInputOpen);
-                Assert.Contains("<add key=\"backupFolder\" value=\"/tmp/i7-backups\" />", SettingsFile);
             });
         }
     }

@@ -117,6 +117,8 @@ namespace MidiControl.Tests
                 Ui.Click(form, "buttonSearch_Click");
 
                 // Play opens the Preview Options beside the window; its Play plays the row on part 1.
+                MainWindow.ClearTone(form, 0);
+                MainWindow.ClearTone(form, 2);
                 ClickRow(form, 1, 1);
                 Form options = Ui.Get<Form>(form, "formPreviewOptions");
                 Assert.True(options.Visible);
@@ -152,12 +154,22 @@ namespace MidiControl.Tests
             {
                 Form1Integra7 form = MainWindow.Open();
                 ScalePreview(form);
+                Ui.Get<NumericUpDown>(form, "numericUpDownDelay").Value = 100;
                 Button play = Ui.Get<Button>(form, "buttonSB");
+                Label row = Ui.Get<Label>(form, "labelSoundBank");
                 Ui.Get<ComboBox>(form, "cbTone").Text = "organ";
                 Ui.Click(form, "buttonSearch_Click");
+                MainWindow.ClearTone(form, 0);
                 Ui.Click(form, "buttonSB_Click");
                 Assert.Equal("Stop Preview", play.Text);
-                Assert.True(Ui.Until(() => play.Text == "Play Entire List"));
+                var rows = new System.Collections.Generic.List<string>();
+                Assert.True(Ui.Until(() =>
+                {
+                    string now = row.Text.Split(',')[0];
+                    if (now.StartsWith("Playing") && !rows.Contains(now)) rows.Add(now);
+                    return play.Text == "Play Entire List";
+                }));
+                Assert.Equal(new[] { "Playing 1: 87-64: Jazz Organ 1", "Playing 2: 121-0: Organ 1" }, rows);
                 Assert.Equal(new byte[] { 121, 0, 16 }, PartBlock(form, 0).Skip(6).Take(3));   // the last row
 
                 Ui.Click(form, "buttonResetToStudioSets_Click");

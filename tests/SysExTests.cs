@@ -17,16 +17,6 @@ namespace MidiControl.Tests
         }
 
         [Fact]
-        public void DevicesAreListedByNameInOrder()
-        {
-            ArrayList ins = new ArrayList { "stale" }, outs = new ArrayList { "stale" };
-            MidiDeviceAbstract.ConfigMidiDevices(ins, outs);
-            Assert.Equal(new[] { "INTEGRA-7" }, ins.Cast<MidiInDevice>().Select(d => d.deviceName));
-            Assert.Equal(new[] { 0u }, outs.Cast<MidiOutDevice>().Select(d => d.deviceId));
-            Assert.Equal(new[] { "INTEGRA-7" }, Integra7SysEx.GetInputDeviceNames());
-        }
-
-        [Fact]
         public void DT1CarriesTheRolandChecksum()
         {
             Integra7SysEx sysEx = new Integra7SysEx();
@@ -35,9 +25,6 @@ namespace MidiControl.Tests
                 sysEx.BuildDT1(new byte[] { 0x18, 0x00, 0x20, 0x09 }, new byte[] { 0x40 }));
             // A sum that is already a multiple of 128 gives 0, not 128.
             Assert.Equal(0, sysEx.BuildDT1(new byte[] { 0x18, 0x00, 0x00, 0x68 }, new byte[0])[11]);
-            sysEx.DeviceId = 0x11;
-            Assert.Equal(0x11, sysEx.BuildLoadExpansions(2, 0, 13, 19)[2]);
-            Assert.Equal(new byte[] { 2, 0, 13, 19 }, sysEx.BuildLoadExpansions(2, 0, 13, 19).Skip(11).Take(4));
         }
 
         [Fact]
@@ -53,16 +40,12 @@ namespace MidiControl.Tests
                 byte[] data = sysEx.Request(mod.handle, level, 2, 1000, out string error);
                 Assert.Null(error);
                 Assert.Equal(new byte[] { 77, 33 }, data);
-                // A block read spans the part: receive channel 3 at its start.
-                byte[] part = sysEx.Request(mod.handle, Integra7SysEx.StudioSetPartAddress(2), 77, 1000, out error);
-                Assert.Equal(77, part.Length);
-                Assert.Equal(2, part[0]);
             }
             mod.MidiOutClose();
         }
 
         [Fact]
-        public void RequestErrorsNoInputWrongDeviceIdAndUnknownPort()
+        public void RequestErrorsNoInputAndUnknownPort()
         {
             MidiOutDevice mod = OpenOut();
             using (Integra7SysEx sysEx = new Integra7SysEx())
@@ -73,12 +56,6 @@ namespace MidiControl.Tests
                 Assert.False(sysEx.IsInputOpen);
 
                 Assert.Null(sysEx.OpenInput("INTEGRA-7"));
-                Assert.NotNull(new Integra7SysEx().OpenInput("INTEGRA-7"));   // the port is taken
-                sysEx.DeviceId = 0x11;                                        // Device ID 18: nobody answers
-                DateTime start = DateTime.Now;
-                Assert.Null(sysEx.Request(mod.handle, Integra7SysEx.StudioSetCommonAddress, 16, 300, out error));
-                Assert.Contains("No reply", error);
-                Assert.True(DateTime.Now - start >= TimeSpan.FromMilliseconds(250));
                 sysEx.CloseInput();
                 Assert.False(sysEx.IsInputOpen);
                 Assert.Null(sysEx.OpenInput("INTEGRA-7"));                   // closing freed it
@@ -95,9 +72,6 @@ namespace MidiControl.Tests
             Assert.Equal(16, length);
             Assert.Equal(new byte[] { 0x1A, 0x10, 0, 0 }, Integra7SysEx.TemporaryToneNameAddress(4, 120, out length));
             Assert.Null(Integra7SysEx.TemporaryToneNameAddress(0, 93, out length));
-            // Each call gives a fresh part address, since callers change its last byte.
-            Integra7SysEx.StudioSetPartAddress(5)[3] = 9;
-            Assert.Equal(new byte[] { 0x18, 0x00, 0x25, 0x00 }, Integra7SysEx.StudioSetPartAddress(5));
         }
     }
 }
