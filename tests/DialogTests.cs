@@ -165,9 +165,7 @@ namespace MidiControl.Tests
                 {
                     if (!(f is FormExpansionSlots)) return DialogResult.OK;   // Load's "Send this to the Integra-7?"
                     Ui.Get<ComboBox>(f, "comboSlotB").SelectedIndex = 2;   // SRX-02
-                    Timer later = new Timer { Interval = 100 };
-                    later.Tick += (s, e) => { later.Stop(); Ui.Get<Button>(f, "buttonLoad").PerformClick(); };
-                    later.Start();
+                    Ui.Later(() => Ui.Get<Button>(f, "buttonLoad").PerformClick());
                     return DialogResult.None;
                 };
                 Ui.Click(form, "toolStripButtonExpansionSlots_Click");
@@ -199,10 +197,8 @@ namespace MidiControl.Tests
                     Label status = Ui.Get<Label>(f, "labelStatus");
                     DataGridView grid = Ui.Get<DataGridView>(f, "dgvUserSets");
                     TextBox name = Ui.Get<TextBox>(f, "textBoxName");
-                    Timer later = new Timer { Interval = 100 };
-                    later.Tick += (s, e) =>
+                    Ui.Later(() =>
                     {
-                        later.Stop();
                         grid.CurrentCell = grid.Rows[1].Cells[0];
                         name.Text = "My Songs";
                         Ui.Click(f, "buttonCopy_Click");
@@ -222,8 +218,7 @@ namespace MidiControl.Tests
                         Ui.Get<NumericUpDown>(f, "numericUpDownFirst").Value = 18;   // USER1 moves to Studio Set 18
                         grid.CurrentCell = grid.Rows[0].Cells[0];
                         Ui.Click(f, "buttonSelect_Click");
-                    };
-                    later.Start();
+                    });
                     return DialogResult.None;
                 };
                 Ui.Click(form, "toolStripButtonUserStudioSets_Click");

@@ -228,9 +228,7 @@ namespace MidiControl.Tests
                 {
                     if (f == options) { button("Play").PerformClick(); return DialogResult.None; }
                     single.nudMSB.Value = 87; single.nudLSB.Value = 64; single.nudPatch.Value = 2;
-                    Timer later = new Timer { Interval = 100 };
-                    later.Tick += (s, e) => { later.Stop(); single.buttonPlayPatch.PerformClick(); f.DialogResult = DialogResult.OK; };
-                    later.Start();
+                    Ui.Later(() => { single.buttonPlayPatch.PerformClick(); f.DialogResult = DialogResult.OK; });
                     return DialogResult.None;
                 };
                 Ui.Click(form, "toolStripButtonSinglePatch_Click");

@@ -89,6 +89,17 @@ namespace MidiControl.Tests
 
         public static void Wait(int ms) { Until(() => false, ms); }
 
+        /// <summary>
+        /// Runs the action once, a moment later: from an answer, what opens another modal dialog
+        /// must wait, since the answering timer doesn't tick again until the answer returns.
+        /// </summary>
+        public static void Later(Action action)
+        {
+            var later = new System.Windows.Forms.Timer { Interval = 100 };
+            later.Tick += (s, e) => { later.Stop(); action(); };
+            later.Start();
+        }
+
         public static T Get<T>(object o, string name)
         {
             Type t = o as Type ?? o.GetType();
