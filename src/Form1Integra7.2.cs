@@ -58,8 +58,9 @@ namespace MidiControl
                         // program that depends on it.
                         Thread.Sleep(20);
                         // The worker thread must not touch controls directly. The status fields
-                        // are read on the UI thread by updateThreadStatus.
-                        this.Invoke(updateThreadDelegate);
+                        // are read on the UI thread by updateThreadStatus. BeginInvoke doesn't wait
+                        // for it, so a UI thread waiting in stopThread can't block the worker.
+                        this.BeginInvoke(updateThreadDelegate);
                         Thread.Sleep(10);
                         if (radioButtonScale.Checked)
                         {
@@ -89,12 +90,12 @@ namespace MidiControl
                                 if (scaleNote >= 0 && scaleNote <= 127)
                                 {
                                     statusNote = ccNote.ToString();
-                                    this.Invoke(updateThreadDelegate);
+                                    this.BeginInvoke(updateThreadDelegate);
                                     scaleCompleted++;
-                                    // The step index is copied into a local so the Invoke lambda
-                                    // sees this step's value rather than a later one.
+                                    // The step index is copied into a local so the BeginInvoke
+                                    // lambda sees this step's value rather than a later one.
                                     int capturedStepIndex = scaleCompleted;
-                                    this.Invoke(new Action(() => UpdateScaleProgress(capturedStepIndex, scaleTotalSteps, scaleDelayMs)));
+                                    this.BeginInvoke(new Action(() => UpdateScaleProgress(capturedStepIndex, scaleTotalSteps, scaleDelayMs)));
 
                                     sendIntegra7NoteOnOff(mod, ccChnl, ccNote, ccVel);
 
@@ -144,10 +145,10 @@ namespace MidiControl
                 }
                 statusEvent = "endOfList";
                 statusDesc = "";
-                this.Invoke(updateThreadDelegate);
-                // This is called from the worker itself. stopThread detects that and skips the
-                // Join, which would otherwise wait on its own thread.
-                stopThread();
+                this.BeginInvoke(updateThreadDelegate);
+                // stopThread sets the message label, so it runs on the UI thread. By then the
+                // worker has ended or is ending, so its Join returns at once.
+                this.BeginInvoke(new MethodInvoker(stopThread));
             }
 
         }//threadOperation
@@ -457,6 +458,8 @@ namespace MidiControl
                         }//if midi connect good
                     }//if matches
                 }//for
+                // The loop leaves mod at the last device it looked at; one that didn't open is dropped.
+                if (!isMidiOpen) mod = null;
 
                 //IF YOU ARE CONNECTED
                 if (isMidiOpen)
@@ -816,9 +819,10 @@ namespace MidiControl
             prompt.Controls.Add(textLabel);
             prompt.AcceptButton = buttonOk;
             // Returns null on Cancel or close, which callers use to abandon the save. An empty
-            // name after trimming is still returned as "".
-            if (prompt.ShowDialog() == DialogResult.OK) return textBox.Text.Trim();
-            else return null;
+            // name after trimming is still returned as "". The prompt is disposed once answered.
+            using (prompt)
+                if (prompt.ShowDialog() == DialogResult.OK) return textBox.Text.Trim();
+                else return null;
         }//PromptForPatchName
 
         private void savePatch(uint msb, uint lsb, uint patch, string name)

@@ -255,8 +255,13 @@ namespace MidiControl
 			// Stops every preview thread before the Midi Out device is closed, so none of them
 			// sends to a closed handle.
 			stopProcess = true;
+			// A file that Play Entire List is playing is stopped as its Stop button does, so the
+			// worker ends on its own.
+			if (dwInProgress && playback != null) playback.Stop();
 			stopThread();
 			StopPatchPreview();
+			// The preview thread is waited for, so its last notes don't go to the closed device.
+			if (patchPlaybackThread != null) patchPlaybackThread.Join(3000);
 			if (mod != null) mod.MidiOutClose();
 			isMidiOpen = false;
 			sysEx.Dispose();
@@ -600,7 +605,7 @@ namespace MidiControl
 						local++;
 					}
 				}
-				catch (Exception) { }
+				catch (Exception err) { MessageBox.Show("Error: " + err.Message, "Midi Play Error"); }
 				finally
 				{
 					if (IsHandleCreated && !IsDisposed) BeginInvoke(new System.Action(() =>

@@ -496,7 +496,7 @@ namespace MidiControl
             Integra7ToneList(toneList, 75, expansionTest(75), "Expansion Sounds", " Tone 1 (ExPCM) HQ GM2 + HQ PCM " , "97-000", "001-128", "0001-0128");
             Integra7ToneList(toneList, 76, expansionTest(76), "Expansion Sounds", " Tone 2 (ExPCM) HQ GM2 + HQ PCM " , "97-001", "001-128", "0129-0256");
             Integra7ToneList(toneList, 77, expansionTest(77), "Expansion Sounds", " Tone 3 (ExPCM) HQ GM2 + HQ PCM " , "97-002", "001-128", "0257-0384");
-            Integra7ToneList(toneList, 78, expansionTest(78), "Expansion Sounds", " Tone 4 (ExPCM) HQ GM2 + HQ PCM " , "97-003", "001-019", "0385-0512");
+            Integra7ToneList(toneList, 78, expansionTest(78), "Expansion Sounds", " Tone 4 (ExPCM) HQ GM2 + HQ PCM " , "97-003", "001-128", "0385-0512");
             Integra7ToneList(toneList, 79, expansionTest(79), "Expansion Sounds", " Drum   (ExPCM) HQ GM2 + HQ PCM " , "96-000", "001-019", "0001-0019");
 
             //Run loadGridview

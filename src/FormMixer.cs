@@ -526,6 +526,7 @@ namespace MidiControl
                         soloButtons[p].Checked = (p + 1 == soloPart);
                         soloButtons[p].BackColor = soloButtons[p].Checked ? SoloOn : ToggleOff;
                         soloButtons[p].ForeColor = soloButtons[p].Checked ? Color.Black : TextLight;
+                        soloButtons[p].FlatAppearance.CheckedBackColor = soloButtons[p].BackColor;
                     }
                 }
                 // Offsets 4 (key shift) and 5 (master level) of the system block need at least 6

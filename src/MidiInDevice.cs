@@ -28,10 +28,10 @@ namespace MidiControl
         public MidiInProc midiInCallback;
 
         /// <summary>
-        /// Stays -1 until an open succeeds. It is static, so it holds the most recently opened
-        /// input across all instances, and parseMidiReceived indexes the device names with it.
+        /// Stays -1 until an open succeeds. Each port keeps its own, so parseMidiReceived names the
+        /// device that this port opened.
         /// </summary>
-        private static int deviceID = -1;
+        private int deviceID = -1;
         private static List<String> midiInDevices = new List<String>();
         private static List<String> midiOutDevices = new List<String>();
 

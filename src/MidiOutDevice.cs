@@ -48,11 +48,12 @@ namespace MidiControl
 
         /// <summary>
         /// Sends any packed short message, not only controllers. See encodeMidiMessage for the
-        /// layout.
+        /// layout. Returns false when the port refused it.
         /// </summary>
-        public void SendCCMsg(uint msg)
+        public bool SendCCMsg(uint msg)
         {
             MMResult result = midiOutShortMsg(this.handle, msg);
+            return result == MMResult.NoError;
         }
     }
 }

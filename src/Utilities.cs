@@ -135,7 +135,7 @@ namespace MidiControl
                 sysExParse = sysExParse + "-" + ss;
             }
 
-            sysExParse = "SysEx parsed = F7" + sysExParse + "-F0";
+            sysExParse = "SysEx parsed = F0" + sysExParse + "-F7";
             return true;
         }
 

@@ -26,7 +26,12 @@ namespace MidiControl.Tests
             {
                 Form1Integra7 form = MainWindow.Open();
                 Link(form).Write(Integra7Link.StudioSetPart(0), Integra7Link.PartLevel, 100, 64);
+                Link(form).Write(Integra7Link.StudioSetCommon, Integra7Link.CommonSoloPart, 3);
                 FormMixer mixer = OpenMixer(form);
+                // A solo read from the module shows in the solo colour, checked.
+                CheckBox readSolo = Ui.Get<CheckBox[]>(mixer, "soloButtons")[2];
+                Assert.True(readSolo.Checked);
+                Assert.Equal(Ui.Get<System.Drawing.Color>(typeof(FormMixer), "SoloOn"), readSolo.FlatAppearance.CheckedBackColor);
                 Wheel(Ui.Get<MixerFader[]>(mixer, "faders")[0], 120);
                 Wheel(Ui.Get<MixerKnob[]>(mixer, "knobs")[0], -120);
                 Wheel(Ui.Get<MixerKnob[]>(mixer, "revKnobs")[0], 120);

@@ -47,6 +47,13 @@ namespace MidiControl.Tests
                 Assert.Equal("(unknown bank 1:2)", Ui.Call(form, "LookupSoundBank", 1, 2));
                 Assert.Equal("(user tone)", Ui.Call(form, "LookupToneName", 87, 0, 5));
                 Assert.Equal("(not in sound list)", Ui.Call(form, "LookupToneName", 87, 64, 5));
+
+                // ExPCM's fourth tone bank offers every tone of its list span.
+                DataGridView banks = Ui.Get<DataGridView>(form, "gvIntegra7");
+                Ui.Call(form, "gvIntegra7_CellClick", banks, new DataGridViewCellEventArgs(4,
+                    banks.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[4].Value == "97-003").Index));
+                Assert.Equal(128, MainWindow.Results(form).Rows.Count);
+                Assert.Equal("0512", MainWindow.Results(form).Rows[127].Cells[7].Value);
             });
         }
 

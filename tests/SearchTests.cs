@@ -157,6 +157,9 @@ namespace MidiControl.Tests
                 Ui.Get<NumericUpDown>(form, "numericUpDownDelay").Value = 100;
                 Button play = Ui.Get<Button>(form, "buttonSB");
                 Label row = Ui.Get<Label>(form, "labelSoundBank");
+                Label message = Ui.Get<Label>(form, "labelMessage");
+                bool offUiThread = false;
+                message.TextChanged += (s, e) => offUiThread |= message.InvokeRequired;
                 Ui.Get<ComboBox>(form, "cbTone").Text = "organ";
                 Ui.Click(form, "buttonSearch_Click");
                 MainWindow.ClearTone(form, 0);
@@ -178,7 +181,15 @@ namespace MidiControl.Tests
                 Ui.Click(form, "buttonSB_Click");
                 Assert.Equal("Stopping", play.Text);
                 Assert.True(Ui.Until(() => play.Text == "Play Entire List", 5000));
-                Assert.StartsWith("Stopped playing Integra7", MainWindow.Message(form));
+                Assert.True(Ui.Until(() => MainWindow.Message(form).StartsWith("Stopped playing Integra7")));
+                Assert.False(offUiThread);
+
+                // Closing the window mid-list waits for the list to stop, which it does at once.
+                Ui.Click(form, "buttonSB_Click");
+                Ui.Wait(300);
+                var closing = System.Diagnostics.Stopwatch.StartNew();
+                form.Close();
+                Assert.InRange(closing.ElapsedMilliseconds, 0, 2000);
             });
         }
 
