@@ -49,7 +49,7 @@ namespace MidiControl
             gvIntegra7.ClearSelection();
         }
 
-        private void initGridview2()
+        private void initGridview()
         {
             gvIntegra7.EnableHeadersVisualStyles = false;
             gvIntegra7.ColumnHeadersDefaultCellStyle.BackColor = Color.LightGray;
@@ -67,7 +67,7 @@ namespace MidiControl
             dgvPreview.ColumnHeadersDefaultCellStyle.Font = new Font(dgvPreview.Font, FontStyle.Bold);
             dgvPreview.Columns[pvRow].DefaultCellStyle.BackColor = Color.LightGray;
             SetupIconColumn((DataGridViewImageColumn)dgvPreview.Columns[pvPlay], "previewPlayColumn", "Play", gridPlayIcon);
-            SetupIconColumn((DataGridViewImageColumn)dgvPreview.Columns[dgvPreviewSendColumn], "previewSendColumn", "Send", gridSendIcon);
+            SetupIconColumn((DataGridViewImageColumn)dgvPreview.Columns[pvSend], "previewSendColumn", "Send", gridSendIcon);
             SetupIconColumn((DataGridViewImageColumn)dgvPreview.Columns[pvSave], "previewSaveColumn", "Save", gridSaveIcon);
             dgvPreview.ShowCellToolTips = true;
         }
@@ -91,7 +91,7 @@ namespace MidiControl
             bool blocked = LookupSoundBank(int.Parse(bank[0]), int.Parse(bank[1])).EndsWith("[expansion not identified]");
             dgvPreview.Rows[rowIndex].Cells[pvPlay].Tag = blocked;
             dgvPreview.Rows[rowIndex].Cells[pvPlay].Value = blocked ? gridDisabledIcon : gridPlayIcon;
-            dgvPreview.Rows[rowIndex].Cells[dgvPreviewSendColumn].Value = gridSendIcon;
+            dgvPreview.Rows[rowIndex].Cells[pvSend].Value = gridSendIcon;
             dgvPreview.Rows[rowIndex].Cells[pvSave].Value = gridSaveIcon;
         }
 
@@ -101,7 +101,7 @@ namespace MidiControl
         }
 
         // The cc* bank into the Search Results List and dgvPreviewList, one row per patch.
-        private void loadGridview2()
+        private void loadGridviewPreview()
         {
             labelSoundBank.Text = ccGroup.Trim() + ": " + ccName.Trim() + " (" + ccMSB + "-" + ccLSB + ")";
             dgvPreview.Rows.Clear();
@@ -140,7 +140,7 @@ namespace MidiControl
             ccMSB = uint.Parse(bank[0]); ccLSB = uint.Parse(bank[1]);
             ccLower = uint.Parse(patches[0]); ccUpper = uint.Parse(patches[1]);
             ccListLower = uint.Parse(list[0]); ccListUpper = uint.Parse(list[1]);
-            loadGridview2();
+            loadGridviewPreview();
             formSoundBanks.DialogResult = DialogResult.OK;
         }
 

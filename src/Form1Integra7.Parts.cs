@@ -541,8 +541,8 @@ namespace MidiControl
             // make it the Midi Part that preview options and "Play entire results list" use
             numericUpDownChannel.Value = e.RowIndex + 1;
             RefreshPartsTarget();
-            var rowTag = dgvParts.Rows[e.RowIndex];
-            if (rowTag.Tag is int channel)
+            var partRow = dgvParts.Rows[e.RowIndex];
+            if (partRow.Tag is int channel)
                 labelMessage.Text = "Midi Part " + (e.RowIndex + 1) + " selected (receives on channel " + channel + ").";
             else if (SelectedPartReceiveOff())
                 labelMessage.Text = "Midi Part " + (e.RowIndex + 1) + " selected - its receive switch is off, so it won't play.";
@@ -558,18 +558,18 @@ namespace MidiControl
                 return;
             }
 
-            var rowToPlay = dgvParts.Rows[partIndex];
-            if (!(rowToPlay.Tag is int channel))
+            var partRow = dgvParts.Rows[partIndex];
+            if (!(partRow.Tag is int channel))
             {
                 labelMessage.Text = "Part " + (partIndex + 1) + " hasn't been read yet, or its receive switch is off.";
                 return;
             }
 
-            string[] parts = (rowToPlay.Cells[4].Value as string ?? "").Split(new char[] { ':' });
+            string[] parts = (partRow.Cells[4].Value as string ?? "").Split(new char[] { ':' });
             // Bank and patch come back from the grid text written by ShowPartNames, "MSB:LSB" and
             // a 1-based patch, so edited or blank cells are refused.
             if (parts.Length != 2 || !uint.TryParse(parts[0], out uint msb) || !uint.TryParse(parts[1], out uint lsb) ||
-                !uint.TryParse(rowToPlay.Cells[5].Value as string, out uint patchNumber) || patchNumber < 1)
+                !uint.TryParse(partRow.Cells[5].Value as string, out uint patchNumber) || patchNumber < 1)
             {
                 labelMessage.Text = "Part " + (partIndex + 1) + " doesn't have a bank / patch to send - press Read Parts.";
                 return;
@@ -578,7 +578,7 @@ namespace MidiControl
             Utilities.sendIntegra7BankSelect(mod, (uint)(channel - 1), msb, lsb);
             System.Threading.Thread.Sleep(20);
             sendIntegra7PatchChange(mod, (uint)(channel - 1), patchNumber - 1);
-            labelMessage.Text = "Part " + (partIndex + 1) + ": " + (rowToPlay.Cells[6].Value as string) +
+            labelMessage.Text = "Part " + (partIndex + 1) + ": " + (partRow.Cells[6].Value as string) +
                 " (" + msb + ":" + lsb + ", patch " + patchNumber + ") sent to Integra-7 on channel " + channel + ".";
         }
 

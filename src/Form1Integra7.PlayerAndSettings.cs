@@ -175,7 +175,7 @@ namespace MidiControl
                 // normal colour. Row 0 has no predecessor to reset.
                 dgvPreview.Rows[statusIndex].Cells[0].Style.BackColor = Color.LightGray;
                 dgvPreview.Rows[statusIndex].DefaultCellStyle.BackColor = Color.LightGray;
-                if (statusIndex > 0) dgvPreview.Rows[statusIndex - 1].DefaultCellStyle.BackColor = defaultGV72BackColor;
+                if (statusIndex > 0) dgvPreview.Rows[statusIndex - 1].DefaultCellStyle.BackColor = defaultGridBackColor;
             }
         }//updateThreadStatus
 
@@ -366,35 +366,35 @@ namespace MidiControl
 
         private void sendIntegra7PatchChange(MidiOutDevice mod, uint channel, uint patch)
         {
-            uint moldeLSB = 0;
-            uint cc2 = 0;
+            uint secondDataByte = 0;
+            uint msg = 0;
             // Packs a short MIDI message as the output call expects it: status byte in bits 0-7,
             // first data byte in bits 8-15, second data byte in bits 16-23. The third byte stays 0
             // because a program change carries only one data byte.
-            cc2 = (moldeLSB << 16);
-            cc2 = cc2 + (uint)(patch << 8);
+            msg = (secondDataByte << 16);
+            msg = msg + (uint)(patch << 8);
             // Example: channel 2 (0-based) with patch 5 gives 0xC0 + 2 + (5 << 8) = 0x000005C2.
             // The channel must be 0-15 and the patch 0-127, or they spill into the neighbouring
             // byte.
-            cc2 = cc2 + 0xC0 + channel;
-            mod.SendCCMsg(cc2);
+            msg = msg + 0xC0 + channel;
+            mod.SendCCMsg(msg);
         }
 
         private void sendIntegra7NoteOnOff(MidiOutDevice mod, uint channel, uint note, uint velocity)
         {
-            uint message1 = MidiDeviceImpl.encodeMidiMessage("NT-ON", channel, note, velocity);
-            uint message2 = MidiDeviceImpl.encodeMidiMessage("NT-OFF", channel, note, velocity);
+            uint noteOnMsg = MidiDeviceImpl.encodeMidiMessage("NT-ON", channel, note, velocity);
+            uint noteOffMsg = MidiDeviceImpl.encodeMidiMessage("NT-OFF", channel, note, velocity);
 
             int ccDelay = Convert.ToInt32(Math.Round(numericUpDownDelay.Value, 0));
 
             // A zero encoding means the message could not be built, so nothing is sent.
-            if (message1 != 0)
+            if (noteOnMsg != 0)
             {
-                mod.SendCCMsg(message1);    // Send note on message using the mod object
+                mod.SendCCMsg(noteOnMsg);    // Send note on message using the mod object
                 // The delay control sets both the note length and the gap after note off. A scale
                 // of n notes takes about 2 × n × delay ms.
                 Thread.Sleep(ccDelay);      // Delay between note on and note off
-                mod.SendCCMsg(message2);    // Send note off message using the mod object
+                mod.SendCCMsg(noteOffMsg);    // Send note off message using the mod object
                 Thread.Sleep(ccDelay);      // Delay
             }
         }//sendIntegra7NoteOnOff

@@ -554,7 +554,7 @@ namespace MidiControl
 			int adjust = (int)numericUpDownOctave.Value * 12;
 			// The first note actually sent, after the octave shift. The loop bounds themselves
 			// stay unshifted.
-			int actualNotes = noteRangeLower + adjust;
+			int firstNote = noteRangeLower + adjust;
 			int delayMs = Convert.ToInt32(Math.Round(numericUpDownDelay.Value, 0));
 			int totalSteps = CountValidScaleSteps(noteRangeLower, noteRangeUpper);
 			// The velocity and the device are captured once on the UI thread, so the worker
@@ -575,9 +575,9 @@ namespace MidiControl
 			{
 				try
 				{
-					// `local` is the shifted note. It advances on every in-range step, but a note
-					// is only sent while it is also within 0-127.
-					int local = actualNotes;
+					// The shifted note advances on every in-range step, but a note is only
+					// sent while it is also within 0-127.
+					int shiftedNote = firstNote;
 					int stepsDone = 0;
 					for (int counter = noteRangeLower; counter <= noteRangeUpper; counter++)
 					{
@@ -586,23 +586,23 @@ namespace MidiControl
 						stepsDone++;
 						int stepNow = stepsDone;
 						if (IsHandleCreated && !IsDisposed) BeginInvoke(new System.Action(() => UpdateScaleProgress(stepNow, totalSteps, delayMs)));
-						if (local >= 0 && local <= 127)
+						if (shiftedNote >= 0 && shiftedNote <= 127)
 						{
-							uint myMsg1 = MidiDeviceImpl.encodeMidiMessage("NT-ON", channel, (uint)local, velocity);
-							uint myMsg3 = MidiDeviceImpl.encodeMidiMessage("NT-OFF", channel, (uint)local, velocity);
+							uint noteOnMsg = MidiDeviceImpl.encodeMidiMessage("NT-ON", channel, (uint)shiftedNote, velocity);
+							uint noteOffMsg = MidiDeviceImpl.encodeMidiMessage("NT-OFF", channel, (uint)shiftedNote, velocity);
 							// A zero encoding means no message was produced, so nothing is sent
 							// and no time passes for that step.
-							if (myMsg1 != 0)
+							if (noteOnMsg != 0)
 							{
-								device.SendCCMsg(myMsg1);
+								device.SendCCMsg(noteOnMsg);
 								Thread.Sleep(delayMs);
-								device.SendCCMsg(myMsg3);
+								device.SendCCMsg(noteOffMsg);
 								Thread.Sleep(delayMs);
 							}
 							lastChannel = channel;
-							lastNote = (uint)local;
+							lastNote = (uint)shiftedNote;
 						}
-						local++;
+						shiftedNote++;
 					}
 				}
 				catch (Exception err) { MessageBox.Show("Error: " + err.Message, "Midi Play Error"); }
@@ -646,7 +646,7 @@ namespace MidiControl
 		{
 			for (int i = 0; i < dgvPreview.Rows.Count; i++)
 			{
-				dgvPreview.Rows[i].DefaultCellStyle.BackColor = defaultGV72BackColor;
+				dgvPreview.Rows[i].DefaultCellStyle.BackColor = defaultGridBackColor;
 				dgvPreview.Rows[i].Cells[0].Style.BackColor = Color.LightGray;
 			}
 		}

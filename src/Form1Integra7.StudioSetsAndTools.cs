@@ -386,7 +386,7 @@ namespace MidiControl
             ccMSB = 85; ccLSB = 0; ccLower = 1; ccUpper = 64;
             // Only rows 1 to 24 are listed initially, though the range covers 1 to 64.
             ccListLower = 1; ccListUpper = 24;
-            loadGridview2();
+            loadGridviewPreview();
         }
         // Restores the 64-row Studio Set list in the Search Results List.
         private void buttonResetToStudioSets_Click(object sender, EventArgs e)
@@ -432,15 +432,15 @@ namespace MidiControl
         // its MSB:LSB:patch triple where it can - a list row is the same sound as a preview
         // row, so the known Studio Set name goes here the same as in the preview list
         // above. Otherwise the stored name with any autostart flag ('~' suffix) stripped.
-        private string SoundListName(string[] ss)
+        private string SoundListName(string[] fields)
         {
-            if (ss.Length > 3 && int.TryParse(ss[1].Trim(), out int msb) && int.TryParse(ss[2].Trim(), out int lsb) &&
-                int.TryParse(ss[3].Trim(), out int patch) && msb == 85 && lsb == 0 && patch >= 1 && patch <= 64 &&
+            if (fields.Length > 3 && int.TryParse(fields[1].Trim(), out int msb) && int.TryParse(fields[2].Trim(), out int lsb) &&
+                int.TryParse(fields[3].Trim(), out int patch) && msb == 85 && lsb == 0 && patch >= 1 && patch <= 64 &&
                 studioSetNames[patch - 1] != null)
                 return studioSetNames[patch - 1];
             // The autostart flag is a '~' suffix on the stored name; everything after the first
             // '~' is dropped.
-            return ss.Length > 4 ? ss[4].Split('~')[0] : "";
+            return fields.Length > 4 ? fields[4].Split('~')[0] : "";
         }
         // Reads all 64 Studio Set names by selecting each in turn, then returns to the one
         // that was selected before.

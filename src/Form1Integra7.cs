@@ -133,7 +133,7 @@ namespace MidiControl
         // Preview grid column indices
         private const int pvRow = 0;
         private const int pvPlay = 1;
-        private const int dgvPreviewSendColumn = 2;
+        private const int pvSend = 2;
         private const int pvSave = 3;
         private const int pvBank = 4;
         private const int pvPatch = 5;
@@ -149,7 +149,7 @@ namespace MidiControl
         private string[] Integra7Sounds;
         private uint lastChannel;
         private uint lastNote;
-        private Color defaultGV72BackColor;
+        private Color defaultGridBackColor;
         private OutputDevice outputDevice;
         private Playback playback;
         private const string configFileName = "Integra7ControlSettings.config";
@@ -253,7 +253,7 @@ namespace MidiControl
             SetupPatchDragDrop();
             // Save the grid's original back colour so that highlighted rows can be reset to it
             // later.
-            defaultGV72BackColor = gvIntegra7.DefaultCellStyle.BackColor;
+            defaultGridBackColor = gvIntegra7.DefaultCellStyle.BackColor;
 
         }
         private uint ccChnl = 0;
@@ -501,7 +501,7 @@ namespace MidiControl
 
             //Run loadGridview
             loadGridview();
-            initGridview2();
+            initGridview();
             initGridviewPreview();
             LoadStudioSetList();
             labelPreviewName.Text = "";

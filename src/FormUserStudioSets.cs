@@ -378,16 +378,16 @@ namespace MidiControl
             FillCopyFromList();
             // ShowSelected clears labelStatus. The text that WriteOnIntegra7 left there is kept
             // and put back afterwards.
-            string multiPartsWarning = labelStatus.Text;
+            string keptStatus = labelStatus.Text;
             ShowSelected();
-            labelStatus.Text = multiPartsWarning;
+            labelStatus.Text = keptStatus;
             host.RefreshParts();
         }
 
         private void buttonCopy_Click(object sender, EventArgs e)
         {
             int i = SelectedIndex;
-            int sound = StudioSetNumber(i);
+            int studioSet = StudioSetNumber(i);
             StudioSetItem item = comboBoxCopyFrom.SelectedItem as StudioSetItem;
             if (item == null) return;
 
@@ -409,7 +409,7 @@ namespace MidiControl
             }
             // The protected-range and connection check comes after the replace question, so
             // nothing on the device is touched if the user cancels.
-            if (!Ready(sound)) return;
+            if (!Ready(studioSet)) return;
 
             Cursor = Cursors.WaitCursor;
             string copyError;
@@ -429,21 +429,21 @@ namespace MidiControl
             {
                 labelStatus.Text = "Could not set the name: " + copyError;
             }
-            else if (WriteOnIntegra7(sound, name, UserLabel(i)))
+            else if (WriteOnIntegra7(studioSet, name, UserLabel(i)))
                 Record(i, true, name);
         }
 
         private void buttonRename_Click(object sender, EventArgs e)
         {
             int i = SelectedIndex;
-            int sound = StudioSetNumber(i);
+            int studioSet = StudioSetNumber(i);
             string name = CleanName(textBoxName.Text);
             if (name.Length == 0)
             {
                 MessageBox.Show(this, "Please type a name first.", "Rename " + UserLabel(i));
                 return;
             }
-            if (!Ready(sound)) return;
+            if (!Ready(studioSet)) return;
 
             Cursor = Cursors.WaitCursor;
             string renameError;
@@ -451,7 +451,7 @@ namespace MidiControl
             {
                 // Rename selects the slot itself, so its parts are kept and only the name changes
                 // before the write.
-                host.SelectStudioSet(sound);
+                host.SelectStudioSet(studioSet);
                 renameError = host.SetCurrentStudioSetName(name);
             }
             finally
@@ -462,20 +462,20 @@ namespace MidiControl
             {
                 labelStatus.Text = "Could not set the name: " + renameError;
             }
-            else if (WriteOnIntegra7(sound, name, UserLabel(i)))
+            else if (WriteOnIntegra7(studioSet, name, UserLabel(i)))
                 Record(i, true, name);
         }
 
         private void buttonSelect_Click(object sender, EventArgs e)
         {
             int i = SelectedIndex;
-            int sound = StudioSetNumber(i);
-            if (!Ready(sound)) return;
+            int studioSet = StudioSetNumber(i);
+            if (!Ready(studioSet)) return;
 
             Cursor = Cursors.WaitCursor;
             try
             {
-                host.SelectStudioSet(sound);
+                host.SelectStudioSet(studioSet);
             }
             finally
             {
@@ -484,20 +484,20 @@ namespace MidiControl
             // Setting DialogResult closes the dialog. The caller reads ResultMessage for the text
             // to show.
             host.RefreshParts();
-            ResultMessage = UserLabel(i) + " (\"" + sets[i].Name + "\", Studio Set " + sound + ") selected - drag tones onto its parts, then WRITE it on the Integra-7 to Studio Set " + sound + ".";
+            ResultMessage = UserLabel(i) + " (\"" + sets[i].Name + "\", Studio Set " + studioSet + ") selected - drag tones onto its parts, then WRITE it on the Integra-7 to Studio Set " + studioSet + ".";
             DialogResult = DialogResult.OK;
         }
 
         private void buttonDelete_Click(object sender, EventArgs e)
         {
             int i = SelectedIndex;
-            int sound = StudioSetNumber(i);
+            int studioSet = StudioSetNumber(i);
             DialogResult confirm = MessageBox.Show(this,
-                "Delete " + UserLabel(i) + " (\"" + sets[i].Name + "\")?\n\nStudio Set " + sound + " will be reset and named " + UserLabel(i) + " again.",
+                "Delete " + UserLabel(i) + " (\"" + sets[i].Name + "\")?\n\nStudio Set " + studioSet + " will be reset and named " + UserLabel(i) + " again.",
                 "Delete " + UserLabel(i), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
             if (confirm != DialogResult.OK)
                 return;
-            if (!Ready(sound)) return;
+            if (!Ready(studioSet)) return;
 
             // A user set is reset by copying a Studio Set named "INIT STUDIO" (outside the user sets).
             int initIndex = -1;
@@ -518,7 +518,7 @@ namespace MidiControl
             {
                 // With no INIT STUDIO set found, the slot itself is selected. Only its name goes
                 // back to "USERn" and its parts stay, as the status text below reports.
-                host.SelectStudioSet(initIndex > 0 ? initIndex : sound);
+                host.SelectStudioSet(initIndex > 0 ? initIndex : studioSet);
                 deleteError = host.SetCurrentStudioSetName(name);
             }
             finally
@@ -529,7 +529,7 @@ namespace MidiControl
             {
                 labelStatus.Text = "Could not set the name: " + deleteError;
             }
-            else if (WriteOnIntegra7(sound, name, UserLabel(i)))
+            else if (WriteOnIntegra7(studioSet, name, UserLabel(i)))
             {
                 Record(i, false, name);
                 // This overwrites the status that Record kept, so the message says whether the
