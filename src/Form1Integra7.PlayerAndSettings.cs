@@ -130,7 +130,6 @@ namespace MidiControl
                             else if (radioButtonUserDrum.Checked)
                             {
                                 uint sampleChannel = previewChannel;
-                                string midiFile = projectBasePath + "DrumTest.mid";
                                 if (!playDryWetMidiFile(userMidi, sampleChannel, ccPrg, !studioOut)) break;//User Music Drum
                             }
                         }
@@ -165,7 +164,6 @@ namespace MidiControl
             }
             else if (statusEvent.Equals("buttonStop"))
             {
-                if (buttonSB.Text.Equals("Stopping")) ;
                 buttonSB.Refresh();
             }
             else if (statusEvent.Equals("patchUpdate"))
@@ -367,12 +365,11 @@ namespace MidiControl
         private void sendIntegra7PatchChange(MidiOutDevice mod, uint channel, uint patch)
         {
             uint secondDataByte = 0;
-            uint msg = 0;
             // Packs a short MIDI message as the output call expects it: status byte in bits 0-7,
-            // first data byte in bits 8-15, second data byte in bits 16-23. The third byte stays 0
-            // because a program change carries only one data byte.
-            msg = (secondDataByte << 16);
-            msg = msg + (uint)(patch << 8);
+            // first data byte in bits 8-15, second data byte in bits 16-23. The second data byte
+            // stays 0 because a program change carries only one data byte.
+            uint msg = (secondDataByte << 16);
+            msg = msg + (patch << 8);
             // Example: channel 2 (0-based) with patch 5 gives 0xC0 + 2 + (5 << 8) = 0x000005C2.
             // The channel must be 0-15 and the patch 0-127, or they spill into the neighbouring
             // byte.
@@ -566,7 +563,6 @@ namespace MidiControl
 
         private void comboBox_midiOutDevice_SelectedValueChanged(object sender, EventArgs e)
         {
-            int index = 0;
             string midiDevice = comboBox_midiOutDevice.Text.Trim();
             midiDevice = midiDevice.Replace("Out: ", "");
             // An empty selection is ignored, so clearing the combo leaves the current device open.
@@ -920,7 +916,7 @@ namespace MidiControl
 
             // Studio Sets (MSB 0x55) go to channel 16. Tones go to the selected part's 0-based
             // channel.
-            uint ch = sp.Msb == 0x55 ? (uint)0x0F : SelectedPartChannel() - 1;
+            uint ch = sp.Msb == 0x55 ? 0x0F : SelectedPartChannel() - 1;
             Utilities.sendIntegra7BankSelect(mod, ch, sp.Msb, sp.Lsb);
             Thread.Sleep(20);
             sendIntegra7PatchChange(mod, ch, sp.Patch - 1);

@@ -180,8 +180,6 @@ namespace MidiControl
 				dgvPreview.Rows.Clear();
 				dgvPreviewList.Clear();
                 int numbered = 0;
-				int count = 0;
-				bool found = false;
 				for (int counter = 0; counter < Integra7Sounds.Count(); counter++)
 				{
 					string tone = Integra7Sounds[counter];
@@ -195,13 +193,8 @@ namespace MidiControl
 						string toneNew = (toneArr[4] + " " + SoundListName(toneArr)).ToLower();
 						if (toneNew.Contains(searchText.ToLower()))
 						{
-							found = true;
-							int msb = int.Parse(toneArr[1].Trim());
-							int lsb = int.Parse(toneArr[2].Trim());
 							string combined = toneArr[1].Trim() + ":" + toneArr[2].Trim();
 							string patch = toneArr[3];
-							string soundListName = SoundListName(toneArr);
-							string category = toneArr[0];
 							// The exclusion check runs before numbering, so excluded tones leave
 							// no gap in the row numbers.
 							if (exclusions(searchText, toneArr[1].Trim(), toneArr[2].Trim(), patch)) { continue; }

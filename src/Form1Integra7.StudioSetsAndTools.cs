@@ -66,7 +66,7 @@ namespace MidiControl
                         // This short gap lets the bank select register before the program change
                         // that depends on it.
                         Thread.Sleep(20);
-                        sendIntegra7PatchChange(device, (uint)(channel - 1), (uint)(data.Patch - 1));
+                        sendIntegra7PatchChange(device, (uint)(channel - 1), data.Patch - 1);
                         message = $"\"{data.Name}\" sent to part {part + 1} as a program change on channel {channel}" +
                                   (toneBytes == null ? " (couldn't check the part - no Midi In reply)." : " (the part didn't take the SysEx change).");
                     }
@@ -198,8 +198,7 @@ namespace MidiControl
                         // The read returns null, not an error string, when Midi In is missing;
                         // callers treat null as no reply.
                         if (mod == null || !isMidiOpen || !sysEx.IsInputOpen) return null;
-                        string err;
-                        return sysEx.Request(mod.handle, addr, size, 600, out err);
+                        return sysEx.Request(mod.handle, addr, size, 600, out _);
                     },
                     RefreshParts = () => ReadPartNamesAsync(300),
                     // Selects a Studio Set by number (bank select 85:0 on channel 16).
@@ -292,8 +291,7 @@ namespace MidiControl
         internal string HostReadCurrentStudioSetName()
         {
             if (mod == null || !sysEx.IsInputOpen) return null;
-            string err;
-            byte[] r = sysEx.Request(mod.handle, Integra7SysEx.StudioSetCommonAddress, 16, 800, out err);
+            byte[] r = sysEx.Request(mod.handle, Integra7SysEx.StudioSetCommonAddress, 16, 800, out _);
             return r == null ? null : AsciiName(r);
         }
         internal string HostGetStudioSetName(int number) { return (number < 1 || number > 64) ? "" : StudioSetDisplayName(number); }
@@ -328,9 +326,8 @@ namespace MidiControl
 
             // Remember which Studio Set the Integra-7 has selected now (setup block, made
             // 1-based here) and its name, so it can be selected back at the end.
-            string err;
-            byte[] setup = sysEx.Request(outHandle, Integra7SysEx.SetupStudioSetAddress, 3, 800, out err);
-            byte[] cur = sysEx.Request(outHandle, Integra7SysEx.StudioSetCommonAddress, 16, 800, out err);
+            byte[] setup = sysEx.Request(outHandle, Integra7SysEx.SetupStudioSetAddress, 3, 800, out _);
+            byte[] cur = sysEx.Request(outHandle, Integra7SysEx.StudioSetCommonAddress, 16, 800, out _);
             string curName = cur == null ? null : AsciiName(cur);
             // The setup block holds bank 85, 0 and a 0-based program for a selected Studio Set. It
             // is turned 1-based here, and -1 means it could not be told.
@@ -345,14 +342,14 @@ namespace MidiControl
                 Utilities.sendIntegra7BankSelect(mod, 15, 85, 0);
                 sendIntegra7PatchChange(mod, 15, (uint)(n - 1));
                 Thread.Sleep(700);
-                byte[] r = sysEx.Request(outHandle, Integra7SysEx.StudioSetCommonAddress, 16, 1000, out err);
+                byte[] r = sysEx.Request(outHandle, Integra7SysEx.StudioSetCommonAddress, 16, 1000, out _);
                 string name = r == null ? null : AsciiName(r);
                 // The Common area can take a moment to update - if it's the same as the
                 // previous set's, wait a little more and read again.
                 if (name != null && name == last)
                 {
                     Thread.Sleep(700);
-                    r = sysEx.Request(outHandle, Integra7SysEx.StudioSetCommonAddress, 16, 1000, out err);
+                    r = sysEx.Request(outHandle, Integra7SysEx.StudioSetCommonAddress, 16, 1000, out _);
                     if (r != null) name = AsciiName(r);
                 }
                 last = name;

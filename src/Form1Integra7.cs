@@ -1,7 +1,4 @@
-#pragma warning disable CA1416
 #pragma warning disable CS0168
-#pragma warning restore CS0219
-#pragma warning restore CA1416
 
 using System;
 using System.ComponentModel;
@@ -371,11 +368,11 @@ namespace MidiControl
             
             //run end MIDI device functions 
             //set numericUpDownNotes, numericUpDownChannel and the patch selectors to their default values
-            numericUpDownNotes.Value = (decimal)36;
-            numericUpDownChannel.Value = (decimal)1;
-            nudMSB.Value = (decimal)0;
-            nudLSB.Value = (decimal)0;
-            nudPatch.Value = (decimal)1;
+            numericUpDownNotes.Value = 36;
+            numericUpDownChannel.Value = 1;
+            nudMSB.Value = 0;
+            nudLSB.Value = 0;
+            nudPatch.Value = 1;
 
             // This delegate lets the worker thread marshal status updates back to the UI thread.
             updateThreadDelegate = new MethodInvoker(this.updateThreadStatus);

@@ -91,7 +91,7 @@ namespace MidiControl
             // CHECK IF IT IS COPIED
             for (int i = 0; i < cmdListener.Count; i++)
             {
-                MidiItem m = (MidiItem)cmdListener[i];
+                MidiItem m = cmdListener[i];
                 Console.WriteLine("Listener: " + m.device + ", " + m.description);
             }
 

@@ -20,7 +20,6 @@ namespace MidiControl
     {
         public static Boolean debug = true;
 
-        public IntPtr handle;
         /// <summary>
         /// The delegate is kept in a field so it stays referenced for as long as the native side
         /// can call it. A delegate held only by a local could be collected while the port is open.
@@ -41,8 +40,7 @@ namespace MidiControl
             MidiDeviceImpl.initMidi();
 
             midiInCallback = this.MidiInMsgHandler;
-            MMResult result = MMResult.NoError;
-            result = midiInOpen(ref handle, deviceId, midiInCallback, deviceId, MidiCallbackFlags.Function | MidiCallbackFlags.MidiIoStatus);
+            MMResult result = midiInOpen(ref handle, deviceId, midiInCallback, deviceId, MidiCallbackFlags.Function | MidiCallbackFlags.MidiIoStatus);
             if (result == MMResult.NoError)
             {
                 debugConsole("MidiIn opened handle=" + handle.ToString() + ", deviceID=" + deviceId.ToString());
@@ -54,9 +52,7 @@ namespace MidiControl
 
         public bool MidiInClose()
         {
-            MMResult result = MMResult.NoError;
-
-            result = midiInClose(handle);
+            MMResult result = midiInClose(handle);
             debugConsole("The MIDI IN device closed: result=" + result.ToString());
 
             if (result == MMResult.NoError) return true;
@@ -96,10 +92,6 @@ namespace MidiControl
         /// </summary>
         private void parseMidiReceived(IntPtr handle, uint param1, uint param2)
         {
-            bool ok = true;
-
-            if (MidiDeviceImpl.cmdListener == null) ok = false;
-
             // Get the midi device names from the system configuration
             Utilities.GetMidiDevices(midiInDevices, midiOutDevices);
 
@@ -120,7 +112,7 @@ namespace MidiControl
             byte chv = a[0];
             chv <<= 4;
             chv >>= 4;
-            c = (uint)chv;
+            c = chv;
             if (cv.Equals(0xb))
             {
                 cmd = "CC";
@@ -130,7 +122,7 @@ namespace MidiControl
                 MidiDeviceImpl.addLog(s);
                 // The channel is logged 0-based but stored 1-based, so channel 3 on the wire is
                 // stored as 4.
-                MidiDeviceImpl.setMidi(cmd, (uint)(c+1), d1, d2);
+                MidiDeviceImpl.setMidi(cmd, c+1, d1, d2);
                 debugConsole(s);
             }
             else if (cv.Equals(0xc))
@@ -141,7 +133,7 @@ namespace MidiControl
                 d2 = 0x00;
                 String s = "Midi Received PC: device=" + deviceName + " command=" + cmd + ", channel=" + c.ToString() + ", data1=" + d1.ToString() + ", data2=" + d2.ToString();
                 MidiDeviceImpl.addLog(s);
-                MidiDeviceImpl.setMidi(cmd, (uint)(c+1), d1, d2);
+                MidiDeviceImpl.setMidi(cmd, c+1, d1, d2);
                 debugConsole(s);
             }
             else if (cv.Equals(0x9))
@@ -151,7 +143,7 @@ namespace MidiControl
                 d2 = a[2];
                 String s = "Midi Received NTON: device=" + deviceName + " command=" + cmd + ", channel=" + c.ToString() + ", data1=" + d1.ToString() + ", data2=" + d2.ToString();
                 MidiDeviceImpl.addLog(s);
-                MidiDeviceImpl.setMidi(cmd, (uint)(c+1), d1, d2);
+                MidiDeviceImpl.setMidi(cmd, c+1, d1, d2);
                 debugConsole(s);
             }
             else if (cv.Equals(0x8))
@@ -161,7 +153,7 @@ namespace MidiControl
                 d2 = a[2];
                 String s = "Midi Received NTOFF: device=" + deviceName + " command=" + cmd + ", channel=" + c.ToString() + ", data1=" + d1.ToString() + ", data2=" + d2.ToString();
                 MidiDeviceImpl.addLog(s);
-                MidiDeviceImpl.setMidi(cmd, (uint)(c+1), d1, d2);
+                MidiDeviceImpl.setMidi(cmd, c+1, d1, d2);
                 debugConsole(s);
             }
             else debugConsole("Midi received, but not recognized. (Must be PC, CC, or NT. SysEx not yet implemented)");

@@ -18,11 +18,9 @@ namespace MidiControl
 
         public bool MidiOutOpen()
         {
-            MMResult result = MMResult.NoError;
-            result = midiOutOpen(ref handle, deviceId, IntPtr.Zero, 0, MidiCallbackFlags.NoCallBack);
+            MMResult result = midiOutOpen(ref handle, deviceId, IntPtr.Zero, 0, MidiCallbackFlags.NoCallBack);
             if (result == MMResult.NoError)
             {
-                handle = handle; 
                 outHandle.Add(handle);
                 outDeviceID.Add(deviceId.ToString());
                 Console.WriteLine("MidiOut opened handle=" + handle.ToString() + ", deviceID=" + deviceId.ToString());
@@ -37,9 +35,7 @@ namespace MidiControl
 
         public bool MidiOutClose()
         {
-            MMResult result = MMResult.NoError;
-
-            result = midiOutClose(handle);
+            MMResult result = midiOutClose(handle);
             Console.WriteLine("The MIDI OUT device closed: result=" + result.ToString());
 
             if (result == MMResult.NoError) return true;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using MidiControl;
 
 namespace MidiControl
 {
@@ -15,16 +14,7 @@ namespace MidiControl
         public static String nullString(String S)
         {
             // Returns the argument as given; a null argument comes back as null.
-            String s = "";
-            try
-            {
-                s = S;
-            }
-            catch
-            {
-                return "";
-            }
-            return s;
+            return S;
         }
 
         /// <summary>
@@ -33,10 +23,8 @@ namespace MidiControl
         /// </summary>
         public static int zeroString(String S)
         {
-            String s = "0";
             try
             {
-                if (s.Equals("")) return 0;
                 return Convert.ToInt32(S);
 
             }
@@ -117,8 +105,6 @@ namespace MidiControl
             if (s[s.Length - 2] != 'F') return false;
             if (s[s.Length - 1] != '7') return false;
 
-            int i = s.Length;
-            int j = s.Length % 2;
             int k;
 
             // Odd lengths are rejected only after the end markers pass.
@@ -262,16 +248,13 @@ namespace MidiControl
         {
             //bankSelect(CC0)
             uint d1 = 0x00;
-            uint d2 = 0x00;
-
-            d2 = ccMSB << 16;
+            uint d2 = ccMSB << 16;
             d2 += d1 << 8;
             d2 += 0xb0 + channel;
             mod.SendCCMsg(d2);
 
             //bankSelect(CC32)
             d1 = 0x20;
-            d2 = 0x00;
             d2 = ccLSB << 16;
             d2 += d1 << 8;
             d2 += 0xb0 + channel;
