@@ -13,7 +13,7 @@ namespace MidiControl
         private void SendSearchResultPatch(int rowIndex, string row, string bankMSB, string bankLSB, string patch, string name)
         {
             // Expansion bank that isn't identified by one of the Expansion 1..4 slots?
-            if (dgvPreview.Rows[rowIndex].Cells[1].Tag is bool expansionMatch && expansionMatch)
+            if (dgvPreview.Rows[rowIndex].Cells[pvPlay].Tag is bool expansionMatch && expansionMatch)
             {
                 ShowExpansionNotIdentifiedMessage();
                 return;
@@ -158,16 +158,16 @@ namespace MidiControl
             dgvParts.ColumnHeadersHeight = 26;
             dgvParts.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             // Row # on a grey fill; Row # and columns 3-5 centred
-            dgvParts.Columns[0].DefaultCellStyle.BackColor = Color.LightGray;
-            dgvParts.Columns[0].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
-            dgvParts.Columns[3].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
-            dgvParts.Columns[4].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
-            dgvParts.Columns[5].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
-            SetupIconColumn((DataGridViewImageColumn)dgvParts.Columns[1], "colPartPlay", "Play", gridPlayIcon);
-            SetupIconColumn((DataGridViewImageColumn)dgvParts.Columns[2], "colPartSend", "Send", gridSendIcon);
+            dgvParts.Columns[ptPart].DefaultCellStyle.BackColor = Color.LightGray;
+            dgvParts.Columns[ptPart].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+            dgvParts.Columns[ptChannel].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+            dgvParts.Columns[ptBank].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+            dgvParts.Columns[ptPatch].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+            SetupIconColumn((DataGridViewImageColumn)dgvParts.Columns[ptPlay], "colPartPlay", "Play", gridPlayIcon);
+            SetupIconColumn((DataGridViewImageColumn)dgvParts.Columns[ptSend], "colPartSend", "Send", gridSendIcon);
             dgvParts.ShowCellToolTips = true;
             // Hand cursor only over the Play and Send icon cells of real rows, not the header row.
-            dgvParts.CellMouseEnter += (s2, e2) => dgvParts.Cursor = (e2.RowIndex >= 0 && (e2.ColumnIndex == 1 || e2.ColumnIndex == 2)) ? Cursors.Hand : Cursors.Default;
+            dgvParts.CellMouseEnter += (s2, e2) => dgvParts.Cursor = (e2.RowIndex >= 0 && (e2.ColumnIndex == ptPlay || e2.ColumnIndex == ptSend)) ? Cursors.Hand : Cursors.Default;
             dgvParts.CellMouseLeave += (s2, e2) => dgvParts.Cursor = Cursors.Default;
 
             for (int i = 1; i <= 16; i++)
@@ -175,8 +175,8 @@ namespace MidiControl
                 // Sixteen fixed rows: row index 0-15 is part 1-16, which the channel selector,
                 // drag/drop and ShowPartNames all rely on.
                 int r = dgvParts.Rows.Add(i.ToString(), null, null, "", "", "", "", "");
-                dgvParts.Rows[r].Cells[1].Value = gridPlayIcon;
-                dgvParts.Rows[r].Cells[2].Value = gridSendIcon;
+                dgvParts.Rows[r].Cells[ptPlay].Value = gridPlayIcon;
+                dgvParts.Rows[r].Cells[ptSend].Value = gridSendIcon;
             }
             dgvParts.ClearSelection();
         }
@@ -417,13 +417,13 @@ namespace MidiControl
 
                 if (p == null || p.Length < 9)
                 {
-                    row.Cells[3].Value = "";
-                    row.Cells[4].Value = "";
-                    row.Cells[5].Value = "";
+                    row.Cells[ptChannel].Value = "";
+                    row.Cells[ptBank].Value = "";
+                    row.Cells[ptPatch].Value = "";
                     // "(no reply)" only when the read as a whole succeeded; on failure the error
                     // is shown in the status line.
-                    row.Cells[6].Value = error == null ? "(no reply)" : "";
-                    row.Cells[7].Value = "";
+                    row.Cells[ptTone].Value = error == null ? "(no reply)" : "";
+                    row.Cells[ptSoundBank].Value = "";
                     continue;
                 }
 
@@ -439,16 +439,16 @@ namespace MidiControl
                 // the part-click message all check for an int Tag, so a part that's off or not
                 // read is refused.
                 row.Tag = receiveOn ? (object)channel : null;
-                row.Cells[3].Value = receiveOn ? channel.ToString() : channel + " (off)";
-                row.Cells[4].Value = msb + ":" + lsb;
-                row.Cells[5].Value = patchNumber.ToString();
-                row.Cells[6].Value = !string.IsNullOrEmpty(userToneNames[part])
+                row.Cells[ptChannel].Value = receiveOn ? channel.ToString() : channel + " (off)";
+                row.Cells[ptBank].Value = msb + ":" + lsb;
+                row.Cells[ptPatch].Value = patchNumber.ToString();
+                row.Cells[ptTone].Value = !string.IsNullOrEmpty(userToneNames[part])
                     ? userToneNames[part] + "  (user)"
                     : LookupToneName(msb, lsb, patchNumber);
-                row.Cells[7].Value = LookupSoundBank(msb, lsb);
-                string partName = row.Cells[6].Value as string;
-                row.Cells[1].ToolTipText = "Play part " + (part + 1) + " (" + partName + ") using Preview Options";
-                row.Cells[2].ToolTipText = "Send part " + (part + 1) + "'s patch selection (program change) to the Integra-7";
+                row.Cells[ptSoundBank].Value = LookupSoundBank(msb, lsb);
+                string partName = row.Cells[ptTone].Value as string;
+                row.Cells[ptPlay].ToolTipText = "Play part " + (part + 1) + " (" + partName + ") using Preview Options";
+                row.Cells[ptSend].ToolTipText = "Send part " + (part + 1) + "'s patch selection (program change) to the Integra-7";
             }
 
             RefreshPartsTarget();
@@ -506,7 +506,7 @@ namespace MidiControl
                 row.DefaultCellStyle.BackColor = isTarget ? Color.FromArgb(255, 244, 200) : Color.White;
                 // A row's own cell style overrides the row style, so column 0 stays grey even on
                 // the highlighted target row.
-                row.Cells[0].Style.BackColor = Color.LightGray;   // the grey "click to select" column is untouched
+                row.Cells[ptPart].Style.BackColor = Color.LightGray;   // the grey "click to select" column is untouched
             }
             dgvParts.ClearSelection();   // the selection would just paint over the target highlight
         }
@@ -516,13 +516,13 @@ namespace MidiControl
             if (e.RowIndex < 0 || e.RowIndex >= dgvParts.Rows.Count)
                 return;
 
-            if (e.ColumnIndex == 2)      // "Send"
+            if (e.ColumnIndex == ptSend)      // "Send"
             {
                 SendPartPatch(e.RowIndex);
                 dgvParts.ClearSelection();
                 return;
             }
-            if (e.ColumnIndex == 1)      // "Play"
+            if (e.ColumnIndex == ptPlay)      // "Play"
             {
                 PlayPart(e.RowIndex, sender, e);
                 return;
@@ -565,11 +565,11 @@ namespace MidiControl
                 return;
             }
 
-            string[] parts = (partRow.Cells[4].Value as string ?? "").Split(new char[] { ':' });
+            string[] parts = (partRow.Cells[ptBank].Value as string ?? "").Split(new char[] { ':' });
             // Bank and patch come back from the grid text written by ShowPartNames, "MSB:LSB" and
             // a 1-based patch, so edited or blank cells are refused.
             if (parts.Length != 2 || !uint.TryParse(parts[0], out uint msb) || !uint.TryParse(parts[1], out uint lsb) ||
-                !uint.TryParse(partRow.Cells[5].Value as string, out uint patchNumber) || patchNumber < 1)
+                !uint.TryParse(partRow.Cells[ptPatch].Value as string, out uint patchNumber) || patchNumber < 1)
             {
                 labelMessage.Text = "Part " + (partIndex + 1) + " doesn't have a bank / patch to send - press Read Parts.";
                 return;
@@ -578,7 +578,7 @@ namespace MidiControl
             Utilities.sendIntegra7BankSelect(mod, (uint)(channel - 1), msb, lsb);
             System.Threading.Thread.Sleep(20);
             sendIntegra7PatchChange(mod, (uint)(channel - 1), patchNumber - 1);
-            labelMessage.Text = "Part " + (partIndex + 1) + ": " + (partRow.Cells[6].Value as string) +
+            labelMessage.Text = "Part " + (partIndex + 1) + ": " + (partRow.Cells[ptTone].Value as string) +
                 " (" + msb + ":" + lsb + ", patch " + patchNumber + ") sent to Integra-7 on channel " + channel + ".";
         }
 
@@ -616,7 +616,7 @@ namespace MidiControl
                 RefreshPartsTarget();
             }
 
-            string partName = "part " + (partIndex + 1) + " - " + (rowToPlay.Cells[6].Value as string);
+            string partName = "part " + (partIndex + 1) + " - " + (rowToPlay.Cells[ptTone].Value as string);
             // Passed a callback that re-runs this click, so the options dialog can start the same
             // part again.
             if (!ShowPreviewOptions(this, () => dgvParts_CellClick(sender, e), partName))
@@ -677,7 +677,7 @@ namespace MidiControl
             if (hit.Type != DataGridViewHitTestType.Cell || hit.RowIndex < 0)
                 return;
             // Clicks on the icon columns 1-3 must stay plain clicks, so no drag starts there.
-            if (hit.ColumnIndex == 1 || hit.ColumnIndex == 3 || hit.ColumnIndex == 2)
+            if (hit.ColumnIndex == pvPlay || hit.ColumnIndex == pvSave || hit.ColumnIndex == pvSend)
                 return;
 
             // hold off starting the drag until the mouse has really moved (so plain clicks still work)
@@ -719,7 +719,7 @@ namespace MidiControl
                 return null;
 
             var row = dgvPreview.Rows[rowIndex];
-            string bank = row.Cells[4].Value as string;
+            string bank = row.Cells[pvBank].Value as string;
             string[] parts = bank == null ? new string[0] : bank.Split(new char[] { ':' });
             if (parts.Length != 2 || !uint.TryParse(parts[0].Trim(), out uint msb) || !uint.TryParse(parts[1].Trim(), out uint lsb))
                 return null;
@@ -729,24 +729,24 @@ namespace MidiControl
                 problem = "Studio Sets can't be put on a part - use Play or Send to select a Studio Set.";
                 return null;
             }
-            if (row.Cells[1].Tag is bool expansionMatch && expansionMatch)
+            if (row.Cells[pvPlay].Tag is bool expansionMatch && expansionMatch)
             {
                 problem = "This bank needs an expansion that isn't identified in one of your 4 expansion slots.";
                 return null;
             }
 
-            uint patch = ParsePatchNumber(row.Cells[5].Value as string);
+            uint patch = ParsePatchNumber(row.Cells[pvPatch].Value as string);
             // A drop must carry a program in 1-128; anything else fails without a message.
             if (patch < 1 || patch > 128)
                 return null;
 
             return new PatchDragData
             {
-                Row = row.Cells[0].Value as string,
+                Row = row.Cells[pvRow].Value as string,
                 Msb = msb,
                 Lsb = lsb,
                 Patch = patch,
-                Name = row.Cells[6].Value as string ?? ""
+                Name = row.Cells[pvName].Value as string ?? ""
             };
         }
 

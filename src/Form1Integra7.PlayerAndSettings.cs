@@ -171,7 +171,7 @@ namespace MidiControl
                 labelSoundBank.Text = "Playing " + (statusIndex + 1) + ": " + statusDesc + ", Patch=" + statusPatch + ", Note=" + statusNote;
                 // Highlights the row being played and returns the previous row to the grid's
                 // normal colour. Row 0 has no predecessor to reset.
-                dgvPreview.Rows[statusIndex].Cells[0].Style.BackColor = Color.LightGray;
+                dgvPreview.Rows[statusIndex].Cells[pvRow].Style.BackColor = Color.LightGray;
                 dgvPreview.Rows[statusIndex].DefaultCellStyle.BackColor = Color.LightGray;
                 if (statusIndex > 0) dgvPreview.Rows[statusIndex - 1].DefaultCellStyle.BackColor = defaultGridBackColor;
             }
@@ -221,24 +221,24 @@ namespace MidiControl
             if (row > -1 && dgvPreview.Rows[row].IsNewRow) return;
             if (row > -1)
             {
-                string finalRow = (string)dgvPreview.Rows[e.RowIndex].Cells[0].Value;
-                string patchNumber = tryParseString(dgvPreview.Rows[e.RowIndex].Cells[5].Value);
-                string midi = (string)dgvPreview.Rows[e.RowIndex].Cells[4].Value;
+                string finalRow = (string)dgvPreview.Rows[e.RowIndex].Cells[pvRow].Value;
+                string patchNumber = tryParseString(dgvPreview.Rows[e.RowIndex].Cells[pvPatch].Value);
+                string midi = (string)dgvPreview.Rows[e.RowIndex].Cells[pvBank].Value;
                 var p = midi.Split(':');
                 string msb = p[0];
                 string lsb = p[1];
-                string toneName = (string)dgvPreview.Rows[e.RowIndex].Cells[6].Value;
-                string pn = tryParseString(dgvPreview.Rows[e.RowIndex].Cells[7].Value);
+                string toneName = (string)dgvPreview.Rows[e.RowIndex].Cells[pvName].Value;
+                string pn = tryParseString(dgvPreview.Rows[e.RowIndex].Cells[pvList].Value);
                 // Studio Set rows (MSB 85) support only Send, so Play and Save just explain that.
-                if ((col == 1 || col == 3) && msb.Trim() == "85")
+                if ((col == pvPlay || col == pvSave) && msb.Trim() == "85")
                 {
-                    string verb = col == 1 ? "Play" : "Save";
+                    string verb = col == pvPlay ? "Play" : "Save";
                     labelMessage.Text = verb + " isn't used for Studio Sets - press Send to select the Studio Set (the Studio Set panel then shows its 16 parts).";
                 }
-                else if (col == 1)//Play
+                else if (col == pvPlay)//Play
                 {
                     if (expansionSlotsDialogOpen) { ShowExpansionSlotsDialogActiveMessage(); return; }
-                    if (dgvPreview.Rows[e.RowIndex].Cells[1].Tag is bool && (bool)dgvPreview.Rows[e.RowIndex].Cells[1].Tag)
+                    if (dgvPreview.Rows[e.RowIndex].Cells[pvPlay].Tag is bool && (bool)dgvPreview.Rows[e.RowIndex].Cells[pvPlay].Tag)
                     {
                         ShowExpansionNotIdentifiedMessage();
                         return;
@@ -337,11 +337,11 @@ namespace MidiControl
                         }
                     }
                 }
-                else if (col == 2)//Send
+                else if (col == pvSend)//Send
                 {
                     SendSearchResultPatch(e.RowIndex, finalRow, msb, lsb, patchNumber, toneName);
                 }
-                else if (col == 3)//Save
+                else if (col == pvSave)//Save
                 {
                     try
                     {

@@ -640,7 +640,7 @@ namespace MidiControl
 			for (int i = 0; i < dgvPreview.Rows.Count; i++)
 			{
 				dgvPreview.Rows[i].DefaultCellStyle.BackColor = defaultGridBackColor;
-				dgvPreview.Rows[i].Cells[0].Style.BackColor = Color.LightGray;
+				dgvPreview.Rows[i].Cells[pvRow].Style.BackColor = Color.LightGray;
 			}
 		}
 
@@ -715,7 +715,7 @@ namespace MidiControl
 			if (c < 1 || c > dgvParts.Rows.Count) return false;
 			DataGridViewRow row = dgvParts.Rows[c - 1];
 			// Column 3 holds text only for parts whose receive switch is off.
-			return row.Tag == null && !string.IsNullOrEmpty(row.Cells[3].Value as string);
+			return row.Tag == null && !string.IsNullOrEmpty(row.Cells[ptChannel].Value as string);
 		}
 
 		// Shows the Preview Options dialog modally, or - when a retry is given and the owner isn't
@@ -868,7 +868,7 @@ namespace MidiControl
 			for (int r = 0; r < dgvPreview.Rows.Count; r++)
 			{
 				// Column 4 holds the "MSB:LSB" text that the playability check uses.
-				string combined = dgvPreview.Rows[r].Cells[4].Value as string;
+				string combined = dgvPreview.Rows[r].Cells[pvBank].Value as string;
 				if (!string.IsNullOrEmpty(combined)) ApplyPreviewRowPlayability(r, combined);
 			}
 			UpdateExpansionSlotLabels();

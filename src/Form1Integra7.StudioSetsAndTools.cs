@@ -149,7 +149,7 @@ namespace MidiControl
                     // The array always has 16 slots, and any part without a grid row stays null.
                     string[] partNames = new string[16];
                     for (int p = 0; p < 16 && p < dgvParts.Rows.Count; p++)
-                        partNames[p] = dgvParts.Rows[p].Cells[6].Value as string;
+                        partNames[p] = dgvParts.Rows[p].Cells[ptTone].Value as string;
                     using (FormSplitsLayers sp = new FormSplitsLayers(GetIntegra7Link(), partNames))
                         sp.ShowDialog(formMixer);
                 };
@@ -176,7 +176,7 @@ namespace MidiControl
         }
         private string PartToneTitle(int part)
         {
-            string tone = part < dgvParts.Rows.Count ? dgvParts.Rows[part].Cells[6].Value as string : null;
+            string tone = part < dgvParts.Rows.Count ? dgvParts.Rows[part].Cells[ptTone].Value as string : null;
             return string.IsNullOrEmpty(tone) ? "Part " + (part + 1) : tone;
         }
         // The data path the editor windows (and the backup dialog) share with the main form.
@@ -229,7 +229,7 @@ namespace MidiControl
             if (formMixer == null || !formMixer.Visible) return;
             string[] partNames = new string[16];
             for (int p = 0; p < 16 && p < dgvParts.Rows.Count; p++)
-                partNames[p] = dgvParts.Rows[p].Cells[6].Value as string;
+                partNames[p] = dgvParts.Rows[p].Cells[ptTone].Value as string;
             formMixer.ShowParts(lastStudioSetTitle, lastPartsData, partNames, lastStudioSetCommon, lastSystemCommon);
         }
         // Opens the Backup/Restore tool.
@@ -413,8 +413,8 @@ namespace MidiControl
             {
                 // Preview grid rows keep the bank as "MSB:LSB" in column 4 and the patch number in
                 // column 5.
-                if (gridRow.Cells[4].Value as string == "85:0" && int.TryParse(gridRow.Cells[5].Value as string, out int number) && number >= 1 && number <= 64)
-                    gridRow.Cells[6].Value = StudioSetDisplayName(number);
+                if (gridRow.Cells[pvBank].Value as string == "85:0" && int.TryParse(gridRow.Cells[pvPatch].Value as string, out int number) && number >= 1 && number <= 64)
+                    gridRow.Cells[pvName].Value = StudioSetDisplayName(number);
             }
             // Preview list as loaded from the file.
             foreach (string[] row in dgvPreviewList)
