@@ -301,12 +301,12 @@ namespace MidiControl
                         Thread.Sleep(delayMs);
 
                     // the whole common block; if that gets no reply, just the 16 byte name
-                    byte[] common = sysEx.Request(outHandle, Integra7SysEx.StudioSetCommonAddress, 84, 500, out error);
+                    byte[] common = sysEx.Request(outHandle, Integra7SysEx.StudioSetCommonAddress, Integra7Link.StudioSetCommonSize, 500, out error);
                     if (common == null)
                         common = sysEx.Request(outHandle, Integra7SysEx.StudioSetCommonAddress, 16, 500, out error);
                     // Only a full 84 byte reply is kept as the common block; the 16 byte fallback
                     // is good for the name alone.
-                    studioSetCommon = common != null && common.Length >= 84 ? common : null;
+                    studioSetCommon = common != null && common.Length >= Integra7Link.StudioSetCommonSize ? common : null;
                     if (common != null)
                     {
                         // The name is the first 16 bytes of the common block, whichever length
@@ -314,7 +314,7 @@ namespace MidiControl
                         studioSetName = AsciiName(common.Length > 16
                             ? System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(common, 16))
                             : common);
-                        systemCommon = sysEx.Request(outHandle, Integra7Link.SystemCommon, 47, 500, out string systemError);
+                        systemCommon = sysEx.Request(outHandle, Integra7Link.SystemCommon, Integra7Link.SystemCommonSize, 500, out string systemError);
 
                         // the Studio Set number (1-128) from the Setup block
                         byte[] setup = sysEx.Request(outHandle, Integra7SysEx.SetupStudioSetAddress, 3, 500, out string setupError);
@@ -331,7 +331,7 @@ namespace MidiControl
                     for (int part = 0; part < 16; part++)
                     {
                         // long block first; if there's no reply, try the short one
-                        parts[part] = sysEx.Request(outHandle, Integra7SysEx.StudioSetPartAddress(part), 77, 500, out error);
+                        parts[part] = sysEx.Request(outHandle, Integra7SysEx.StudioSetPartAddress(part), Integra7Link.StudioSetPartSize, 500, out error);
                         if (parts[part] == null)
                             parts[part] = sysEx.Request(outHandle, Integra7SysEx.StudioSetPartAddress(part), 11, 500, out error);
                         totalRequested++;
@@ -356,9 +356,9 @@ namespace MidiControl
                             continue;
                         // Bytes 6-8 of the part block are bank MSB, LSB and program; this loop and
                         // ShowPartNames both need at least 9 bytes.
-                        int msb = p[6];
-                        int lsb = p[7];
-                        int patchNumber = p[8] + 1;
+                        int msb = p[Integra7Link.PartBankMsb];
+                        int lsb = p[Integra7Link.PartBankLsb];
+                        int patchNumber = p[Integra7Link.PartProgram] + 1;
                         // already named by the sound list? leave it
                         if (soundNameLookup.ContainsKey(msb + ":" + lsb + ":" + patchNumber))
                             continue;
@@ -429,11 +429,11 @@ namespace MidiControl
 
                 shown++;
                 // Only the low four bits are the channel, stored 0-15 and shown 1-16.
-                int channel = (p[0] & 0x0F) + 1;
-                bool receiveOn = p[1] != 0;
-                int msb = p[6];
-                int lsb = p[7];
-                int patchNumber = p[8] + 1;               // stored 0-127, shown 1-128 like the device
+                int channel = (p[Integra7Link.PartReceiveChannel] & 0x0F) + 1;
+                bool receiveOn = p[Integra7Link.PartReceiveSwitch] != 0;
+                int msb = p[Integra7Link.PartBankMsb];
+                int lsb = p[Integra7Link.PartBankLsb];
+                int patchNumber = p[Integra7Link.PartProgram] + 1;               // stored 0-127, shown 1-128 like the device
 
                 // The Tag is the part's receive channel only when receive is on; Send, Play and
                 // the part-click message all check for an int Tag, so a part that's off or not

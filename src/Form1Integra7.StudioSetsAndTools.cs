@@ -23,7 +23,7 @@ namespace MidiControl
             byte[] addr = Integra7SysEx.StudioSetPartAddress(part);
             // Offset 6 in the part block is where the tone bank MSB starts; the three bytes
             // written are MSB, LSB and program, in that order, matching the read-back check below.
-            addr[3] = 6;
+            addr[3] = Integra7Link.PartBankMsb;
             // Each byte is masked to 7 bits because SysEx data bytes must stay below 0x80. The
             // 1-based patch number becomes 0-based here, so patch 1 is sent as 0 and patch 128 as
             // 127.
@@ -56,7 +56,7 @@ namespace MidiControl
                     // The assignment counts as confirmed only when all three read-back bytes equal
                     // the masked values that were sent.
                     bool ok = toneBytes != null && toneBytes.Length >= 9 &&
-                              toneBytes[6] == values[0] && toneBytes[7] == values[1] && toneBytes[8] == values[2];
+                              toneBytes[Integra7Link.PartBankMsb] == values[0] && toneBytes[Integra7Link.PartBankLsb] == values[1] && toneBytes[Integra7Link.PartProgram] == values[2];
                     if (ok) message = $"\"{data.Name}\" ({data.Msb}:{data.Lsb}, patch {data.Patch}) assigned to part {part + 1}.";
                     else
                     {
@@ -135,7 +135,7 @@ namespace MidiControl
                     // The tone category is byte 6 of the cached part data. It falls back to 0 when
                     // nothing has been read yet or the cached block is too short.
                     int cat = lastPartsData == null || lastPartsData[part] == null || lastPartsData[part].Length <= 6
-                        ? 0 : lastPartsData[part][6];
+                        ? 0 : lastPartsData[part][Integra7Link.PartBankMsb];
                     using (FormPartSettings ps = new FormPartSettings(GetIntegra7Link(), part, PartToneTitle(part), cat))
                         ps.ShowDialog(formMixer);
                 };

@@ -496,8 +496,8 @@ namespace MidiControl
                     if (part != null && part.Length > 8)
                     {
                         // ToneName takes msb, lsb and the 1-based patch number
-                        string name = link.ToneName?.Invoke(part[6], part[7], part[8] + 1);
-                        tone = name != null ? name : (part[6] + ":" + part[7] + " #" + (part[8] + 1));
+                        string name = link.ToneName?.Invoke(part[Integra7Link.PartBankMsb], part[Integra7Link.PartBankLsb], part[Integra7Link.PartProgram] + 1);
+                        tone = name != null ? name : (part[Integra7Link.PartBankMsb] + ":" + part[Integra7Link.PartBankLsb] + " #" + (part[Integra7Link.PartProgram] + 1));
                     }
                     // Names are cut to 18 characters and padded to 19 so two parts fit on each
                     // line of the fixed-width preview.

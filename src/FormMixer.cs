@@ -288,7 +288,7 @@ namespace MidiControl
                 mute.FlatAppearance.CheckedBackColor = mute.BackColor;
                 // Mute is written at once rather than batched, because a toggle gives one change
                 // per click. Write does nothing when Link is null.
-                if (!updating) Write(Integra7Link.StudioSetPart(part), 37, mute.Checked ? 1 : 0);
+                if (!updating) Write(Integra7Link.StudioSetPart(part), Integra7Link.PartMute, mute.Checked ? 1 : 0);
             };
             muteButtons[p] = mute;
             CheckBox solo = MakeToggle(strip, "S", 37, 420, "Solo part " + (p + 1) + " (only one part can be soloed).");
@@ -314,7 +314,7 @@ namespace MidiControl
                 // SelectedIndex can be -1 while the list is cleared or has no selection, so only
                 // real indices are written.
                 if (!updating && output.SelectedIndex >= 0)
-                    Write(Integra7Link.StudioSetPart(part), 41, output.SelectedIndex);
+                    Write(Integra7Link.StudioSetPart(part), Integra7Link.PartOutputAssign, output.SelectedIndex);
             };
             toolTip.SetToolTip(output, "Part " + (p + 1) + " output: A-D (stereo) or 1-8 (individual outputs).");
             strip.Controls.Add(output);
@@ -439,7 +439,7 @@ namespace MidiControl
                 soloButtons[p].FlatAppearance.CheckedBackColor = soloButtons[p].BackColor;
             }
             updating = false;
-            Write(Integra7Link.StudioSetCommon, 63, soloPart);
+            Write(Integra7Link.StudioSetCommon, Integra7Link.CommonSoloPart, soloPart);
             labelStatus.Text = soloPart == 0 ? "Solo off." : "Part " + soloPart + " soloed.";
         }
 
@@ -482,45 +482,45 @@ namespace MidiControl
                         continue;
                     }
                     readCount++;
-                    bool receive = block[1] != 0;
+                    bool receive = block[Integra7Link.PartReceiveSwitch] != 0;
                     // Only the low nibble of byte 0 is the channel, and it is shown 1-based.
-                    channelLabels[p].Text = "Ch " + ((block[0] & 0x0F) + 1) + (receive ? "" : " off");
+                    channelLabels[p].Text = "Ch " + ((block[Integra7Link.PartReceiveChannel] & 0x0F) + 1) + (receive ? "" : " off");
                     SetStripEnabled(p, true, !receive);
                     // A value the user has moved but that is not sent yet wins over the value just
                     // read. Otherwise a read arriving mid-drag would snap the fader back.
                     if (pendingLevel[p] < 0)
                     {
-                        faders[p].Value = block[9];
-                        levelLabels[p].Text = block[9].ToString();
+                        faders[p].Value = block[OffsetLevel];
+                        levelLabels[p].Text = block[OffsetLevel].ToString();
                     }
                     if (pendingPan[p] < 0)
                     {
-                        knobs[p].Value = block[10];
-                        panLabels[p].Text = MixerKnob.PanText(block[10]);
+                        knobs[p].Value = block[OffsetPan];
+                        panLabels[p].Text = MixerKnob.PanText(block[OffsetPan]);
                     }
                     // Index 41 (output) needs more than 41 bytes. A block that covers only level
                     // and pan keeps sends, mute, solo and output disabled.
-                    bool full = block.Length > 41;
+                    bool full = block.Length > Integra7Link.PartOutputAssign;
                     foreach (Control control in new Control[] { revKnobs[p], choKnobs[p], muteButtons[p], soloButtons[p], outputBoxes[p] })
                         control.Enabled = full;
                     if (full)
                     {
-                        if (pendingRev[p] < 0) revKnobs[p].Value = block[40];
-                        if (pendingCho[p] < 0) choKnobs[p].Value = block[39];
+                        if (pendingRev[p] < 0) revKnobs[p].Value = block[Integra7Link.PartReverbSend];
+                        if (pendingCho[p] < 0) choKnobs[p].Value = block[Integra7Link.PartChorusSend];
                         UpdateSendLabel(p);
-                        muteButtons[p].Checked = block[37] != 0;
+                        muteButtons[p].Checked = block[Integra7Link.PartMute] != 0;
                         muteButtons[p].BackColor = muteButtons[p].Checked ? MuteOn : ToggleOff;
-                        int output = block[41];
+                        int output = block[Integra7Link.PartOutputAssign];
                         // An output value outside the list falls back to the first entry instead
                         // of throwing.
                         outputBoxes[p].SelectedIndex = (output >= 0 && output < outputBoxes[p].Items.Count) ? output : 0;
                     }
                 }
-                if (common != null && common.Length > 63)
+                if (common != null && common.Length > Integra7Link.CommonSoloPart)
                 {
                     // Values above 16 are treated as solo off, so the 1-based part number stays
                     // within the 16 strips.
-                    soloPart = common[63] > 16 ? 0 : common[63];
+                    soloPart = common[Integra7Link.CommonSoloPart] > 16 ? 0 : common[Integra7Link.CommonSoloPart];
                     for (int p = 0; p < 16; p++)
                     {
                         soloButtons[p].Checked = (p + 1 == soloPart);
@@ -591,8 +591,8 @@ namespace MidiControl
                 FlushOne(pendingPan, p, OffsetPan);
                 // Reverb send is byte 40 and chorus send byte 39 of the part block, the same
                 // offsets ShowParts reads them from.
-                FlushOne(pendingRev, p, 40);
-                FlushOne(pendingCho, p, 39);
+                FlushOne(pendingRev, p, Integra7Link.PartReverbSend);
+                FlushOne(pendingCho, p, Integra7Link.PartChorusSend);
             }
             if (pendingMasterLevel >= 0)
             {
@@ -600,7 +600,7 @@ namespace MidiControl
                 // The slot is cleared before writing, so a value set again during the send is not
                 // lost and a failed send is not repeated.
                 pendingMasterLevel = -1;
-                Write(Integra7Link.SystemCommon, 5, v);
+                Write(Integra7Link.SystemCommon, Integra7Link.SystemMasterLevel, v);
             }
             if (pendingKeyShift >= 0)
             {
@@ -608,7 +608,7 @@ namespace MidiControl
                 pendingKeyShift = -1;
                 // Master level and key shift go to the system common block. They are sent only
                 // through Link, with no SendParameter fallback.
-                Write(Integra7Link.SystemCommon, 4, v);
+                Write(Integra7Link.SystemCommon, Integra7Link.SystemMasterKeyShift, v);
             }
         }
 

@@ -48,8 +48,8 @@ namespace MidiControl
 
             // Offsets 64 and 65 are the Studio Set common reverb and chorus switches, the same
             // values as CommonReverbSwitch and CommonChorusSwitch.
-            reverbOn.CheckedChanged += (s, e) => { if (!loading) Send(Integra7Link.StudioSetCommon, 64, reverbOn.Checked ? 1 : 0); };
-            chorusOn.CheckedChanged += (s, e) => { if (!loading) Send(Integra7Link.StudioSetCommon, 65, chorusOn.Checked ? 1 : 0); };
+            reverbOn.CheckedChanged += (s, e) => { if (!loading) Send(Integra7Link.StudioSetCommon, Integra7Link.CommonReverbSwitch, reverbOn.Checked ? 1 : 0); };
+            chorusOn.CheckedChanged += (s, e) => { if (!loading) Send(Integra7Link.StudioSetCommon, Integra7Link.CommonChorusSwitch, chorusOn.Checked ? 1 : 0); };
             // The list index is sent as the type value, so the order of ReverbTypes and
             // ChorusTypes must match the device's type numbers, with OFF as 0.
             reverbType.SelectedIndexChanged += (s, e) => { if (!loading) Send(Integra7Link.StudioSetReverb, 0, reverbType.SelectedIndex); };
@@ -131,20 +131,20 @@ namespace MidiControl
             {
                 // 84 bytes of common are enough to reach index 65, the chorus switch; the check
                 // below needs at least 66 bytes.
-                byte[] common = link.Read(Integra7Link.StudioSetCommon, 84);
+                byte[] common = link.Read(Integra7Link.StudioSetCommon, Integra7Link.StudioSetCommonSize);
                 byte[] reverb = link.Read(Integra7Link.StudioSetReverb, Integra7Link.StudioSetReverbSize);
                 // Only type and level are used, so the reverb and chorus reads need just two bytes
                 // each.
-                byte[] chorus = link.Read(Integra7Link.StudioSetChorus, 84);
+                byte[] chorus = link.Read(Integra7Link.StudioSetChorus, Integra7Link.StudioSetChorusSize);
                 // Any failed or short read leaves every control at its default; loading still
                 // turns false in the finally block, so later edits are sent.
-                if (common == null || reverb == null || chorus == null || common.Length <= 65 || reverb.Length < 2 || chorus.Length < 2)
+                if (common == null || reverb == null || chorus == null || common.Length <= Integra7Link.CommonChorusSwitch || reverb.Length < 2 || chorus.Length < 2)
                 {
                     labelStatus.Text = "Could not read the effects from the Integra-7 (check the Midi In device).";
                     return;
                 }
-                reverbOn.Checked = common[64] != 0;
-                chorusOn.Checked = common[65] != 0;
+                reverbOn.Checked = common[Integra7Link.CommonReverbSwitch] != 0;
+                chorusOn.Checked = common[Integra7Link.CommonChorusSwitch] != 0;
                 // Device values past the known list are clamped to its last entry, so an
                 // unexpected type number cannot throw on SelectedIndex.
                 reverbType.SelectedIndex = Math.Min(reverb[0], ReverbTypes.Length - 1);

@@ -74,7 +74,7 @@ namespace MidiControl
         {
             List<Tuple<byte[], int>> blocks = new List<Tuple<byte[], int>>
             {
-                Tuple.Create(StudioSetCommon, 84),
+                Tuple.Create(StudioSetCommon, StudioSetCommonSize),
                 Tuple.Create(StudioSetChorus, StudioSetChorusSize),
                 Tuple.Create(StudioSetReverb, StudioSetReverbSize),
                 Tuple.Create(new byte[] { 0x18, 0x00, 0x08, 0 }, 16),
