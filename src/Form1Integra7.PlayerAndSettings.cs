@@ -299,40 +299,9 @@ namespace MidiControl
                             else if (radioButtonUserDrum.Checked) { patchChannel = previewChannel; midiFile = userMidi; }
                             if (midiFile != null)
                             {
-                                // Values are copied into locals before the thread starts, so the
-                                // thread doesn't read controls or fields that may change.
-                                uint capturedChannel = patchChannel;
-                                uint capturedPatch = ccPatch;
-                                bool capturedSendPc = msb.Trim() != "85";//no program change re-send for Studio Sets
-                                numericUpDownNotes.Enabled = false;
-                                numericUpDownChannel.Enabled = false;
-                                numericUpDownDelay.Enabled = false;
-                                numericUpDownOctave.Enabled = false;
-                                // The controls stay locked and the button reads "Stop Patch" until
-                                // FinishDgvPreviewPlayback runs.
-                                isPatchPlaybackActive = true;
-                                buttonPlayPatch.Text = "Stop Patch";
-                                progressBarPatch.Value = 0;
-                                labelPlaybackProgress.Text = "0:00 / 0:00";
-                                SetPlaybackProgressVisible(true);
-                                patchPlaybackThread = new Thread(() =>
-                                {
-                                    try
-                                    {
-                                        playDryWetMidiFile(midiFile, capturedChannel, capturedPatch, capturedSendPc);
-                                    }
-                                    finally
-                                    {
-                                        // This runs in finally, so the UI is restored even if
-                                        // playback throws. BeginInvoke is skipped once the form's
-                                        // handle is gone, since there is no UI thread to post to.
-                                        if (IsHandleCreated && !IsDisposed) BeginInvoke(new Action(FinishDgvPreviewPlayback));
-                                    }
-                                });
-                                // As a background thread it won't keep the process alive after the
-                                // main form closes.
-                                patchPlaybackThread.IsBackground = true;
-                                patchPlaybackThread.Start();
+                                // The same start as the Recent Patches Play button; no program change
+                                // re-send for Studio Sets.
+                                StartFilePreview(midiFile, patchChannel, ccPatch, msb.Trim() != "85");
                             }
                         }
                     }
